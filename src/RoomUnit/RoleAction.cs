@@ -1,0 +1,9 @@
+namespace RoomUnit {
+
+	/// <summary>
+	/// 角色动作
+	/// </summary>
+	public class RoleAction {
+
+	}
+}
