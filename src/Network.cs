@@ -35,6 +35,7 @@ public class Network : UnitySingleton<Network>
         if (_clientSocket != null)
             return;
 
+        if (PlayerPrefs.HasKey("ServerIP")) _serverIP = PlayerPrefs.GetString("ServerIP");
         _receivePkg = new ReceivePkg();
         ConnectServer();
 

@@ -1,5 +1,4 @@
 using DemoProject;
-using ns_Service;
 using BRARILIO;
 using UnityEngine;
 using UnityEngine.UI;

@@ -121,7 +121,7 @@ namespace DemoProject
             foreach (var item in AchievementHelper.AchievementInfos)
             {
                 // Only an earned but unclaimed achievement (Achieve) can be claimed. Claimed ones
-                // (Get) fall through and do nothing.
+                // (Accomplish) fall through and do nothing.
                 if (item.achievementStage == AchievementStage.Achieve && _achievementMap[item.name] == Value - 1) { info = item; break; }
             }
             if (info == null)
@@ -141,8 +141,8 @@ namespace DemoProject
             unityArmatureComponents[Value - 1].animation.Play("领取", 1);
 
             i = Value;
-            // The stage is set to Get before saving so that the saved data records the claim.
-            info.achievementStage = AchievementStage.Get;
+            // The stage is set to Accomplish before saving so that the saved data records the claim.
+            info.achievementStage = AchievementStage.Accomplish;
             if (i > 0)
             {
                 GameData.OnSavaAchievementData();
@@ -175,7 +175,7 @@ namespace DemoProject
                 {
                     if (info.achievementStage == AchievementStage.Achieve)
                         this.OnButtonSprites(_achievementMap[info.name]);
-                    else if (info.achievementStage == AchievementStage.Get)
+                    else if (info.achievementStage == AchievementStage.Accomplish)
                     {
                         OnAchieve(_achievementMap[info.name],true);
                     }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using RoomUnit;
-using FigureItemSystem;
 using UnityEngine.UI;
 
 namespace DemoProject
@@ -217,11 +216,11 @@ namespace DemoProject
                                  case "磁带周杰伦":
                                  case "磁带迈克杰克逊":
                                      //播放音乐
-                                     FigureItemSystem.Singleton<EventManager>.Instance.DispatchEvent("addRedioSource", new UnitEventClass<string>().SetValue(_showcase_1_CommodityName[whichCommodity - 1]));
+                                     Singleton<EventManager>.Instance.DispatchEvent("addRedioSource", new UnitEventClass<string>().SetValue(_showcase_1_CommodityName[whichCommodity - 1]));
                                      break;
                                  case "招财猫":
                                      //招财猫动画
-                                     FigureItemSystem.Singleton<EventManager>.Instance.DispatchEvent("showCatFortune", null);
+                                     Singleton<EventManager>.Instance.DispatchEvent("showCatFortune", null);
                                      break;
                                  default:
                                      break;
@@ -929,7 +928,7 @@ namespace DemoProject
             base.Display();
 
             DispatchEvent(false);
-            FigureItemSystem.Singleton<EventManager>.Instance.DispatchEvent("coquetryUIOpen", unitEvent.SetValue(true));
+            Singleton<EventManager>.Instance.DispatchEvent("coquetryUIOpen", unitEvent.SetValue(true));
         }
 
         public override void Hiding()
@@ -953,7 +952,7 @@ namespace DemoProject
             }
             else
             {
-                FigureItemSystem.Singleton<EventManager>.Instance.DispatchEvent("coquetryUIOpen", unitEvent.SetValue(false));
+                Singleton<EventManager>.Instance.DispatchEvent("coquetryUIOpen", unitEvent.SetValue(false));
             }
         }
     }

@@ -1,6 +1,4 @@
 using RoomUnit;
-using AvengerAlliance;
-using FigureItemSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

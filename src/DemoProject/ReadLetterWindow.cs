@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using BRARILIO;
 using UnityEngine;
 using UnityEngine.UI;
-using static RoomUnit;
+using RoomUnit;
 
 namespace DemoProject
 {

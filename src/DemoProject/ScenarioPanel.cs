@@ -1,6 +1,6 @@
 using BRARILIO;
 using UnityEngine;
-using static RoomUnit;
+using RoomUnit;
 
 namespace DemoProject {
     public class ScenarioPanel : BaseUIForm

@@ -1,7 +1,7 @@
 using BRARILIO;
 using UnityEngine;
 using UnityEngine.UI;
-using static RoomUnit;
+using RoomUnit;
 
 namespace DemoProject
 {

@@ -38,11 +38,11 @@ namespace DemoProject
         /// </summary>
         public void Seal()
         {
-            // Tearing the seal hides it, changes the text and opens StageUIPanel. Calling it again
+            // Tearing the seal hides it, changes the text and opens Proscenium. Calling it again
             // repeats the open.
             seal.SetActive(false);
             text.text = "传来尖叫声！！！";
-            OpenUIForm("StageUIPanel");
+            OpenUIForm("Proscenium");
         }
     }
 }

@@ -1,4 +1,3 @@
-using ns_Service;
 using System.Collections.Generic;
 using BRARILIO;
 using UnityEngine;

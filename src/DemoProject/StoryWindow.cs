@@ -136,6 +136,7 @@ namespace DemoProject
             // handler below uses them.
             Stage = new StoryStage(this);
             Diolog = new StoryDialog(this);
+            Diolog.InitDialogButton(NextSentence, QuickSentence);
 
             _showStr = new StringBuilder();
             handler = new LoadStoryHandler();

@@ -1,5 +1,3 @@
-using DG.Tweening;
-using DG.Tweening.Core.Easing;
 using DragonBones;
 using System;
 using UnityEngine;
@@ -148,7 +146,7 @@ namespace RoomUnit
 
             if (!isRandom)
             {
-                if (roleUnit.State == RoleState.Idle && isCatCoquetry && !isUIOpen)
+                if (roleUnit.State == RoleState.Room && isCatCoquetry && !isUIOpen)
                 {
                     randomValue = UnityEngine.Random.value;
                     if (randomValue > 0.5f && randomValue < 0.6f)
@@ -161,7 +159,7 @@ namespace RoomUnit
             else
             {
                 time += Time.deltaTime;
-                if (roleUnit.State == RoleState.Idle && isCatCoquetry && !isUIOpen)
+                if (roleUnit.State == RoleState.Room && isCatCoquetry && !isUIOpen)
                 {
                     if (!isMAnimation)
                     {

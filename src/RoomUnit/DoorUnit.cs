@@ -1,6 +1,5 @@
 using UnityEngine;
 using DragonBones;
-using MyPortrait_FairyGUI;
 
 namespace RoomUnit
 {

@@ -1,4 +1,3 @@
-using DG.Tweening.Core.Easing;
 using RoomUnit;
 using UnityEngine;
 using UnityEngine.UI;
@@ -177,6 +176,7 @@ namespace RoomUnit
             if (playerData != null)
             {
                 playerData.outTime = DateTime.Now.Ticks;
+                GameData.OnSavaPlayerData();
             }
             UnitySingleton<Network>.Instance.Close();
         }
