@@ -1,0 +1,9 @@
+namespace RoomUnit {
+	/// <summary>
+	/// 每帧更新的单位
+	/// </summary>
+	public interface IUnitAction {
+
+		void UnitUpdate();
+	}
+}
