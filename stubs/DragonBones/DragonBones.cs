@@ -153,7 +153,7 @@ namespace DragonBones
         }
     }
 
-    public class UnityArmatureComponent : MonoBehaviour
+    public class UnityArmatureComponent : MonoBehaviour, IHostView
     {
         public UnityDragonBonesData unityData;
         public string armatureName;
@@ -166,6 +166,12 @@ namespace DragonBones
 
         public Armature armature { get; private set; }
         public Animation animation { get { return armature == null ? null : armature.animation; } }
+
+        /// <summary>Host use: the animation last played, and whether it still plays.</summary>
+        public string HostView
+        {
+            get { return armature == null || armature.animation.lastAnimationName == "" ? null : "animation=" + armature.animation.lastAnimationName + (armature.animation.isPlaying ? "(playing)" : "(stopped)"); }
+        }
 
         /// <summary>The scale the view takes: sizeScale when isAlterScale is set, else one.</summary>
         public Vector3 UIScale { get { return isAlterScale ? new Vector3(sizeScale.x, sizeScale.y, 1f) : Vector3.one; } }

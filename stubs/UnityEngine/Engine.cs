@@ -301,24 +301,16 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>An object by "Root/Child/..." path, or by a name that one object has (one active object, when several share it).</summary>
+        /// <summary>An object by its name, or by "Name/Child/..." below one; a name that several objects share takes the one active.</summary>
         public static GameObject FindObject(string path)
         {
-            if (path.Contains("/"))
-            {
-                int i = path.IndexOf('/');
-                foreach (var r in AllSceneObjects())
-                    if (r._transform._parent == null && r.name == path.Substring(0, i))
-                    {
-                        var t = r._transform.Find(path.Substring(i + 1));
-                        if (t != null) return t._go;
-                    }
-                throw new ArgumentException("no object " + path);
-            }
-            var all = AllSceneObjects().FindAll(g => g.name == path);
+            string[] parts = path.Split(new[] { '/' }, 2);
+            var all = AllSceneObjects().FindAll(g => g.name == parts[0]);
             if (all.Count > 1) all = all.FindAll(g => g.activeInHierarchy);
-            if (all.Count != 1) throw new ArgumentException((all.Count == 0 ? "no object " : "several objects named ") + path);
-            return all[0];
+            if (all.Count != 1) throw new ArgumentException((all.Count == 0 ? "no object " : "several objects named ") + parts[0]);
+            var t = parts.Length == 1 ? all[0]._transform : all[0]._transform.Find(parts[1]);
+            if (t == null) throw new ArgumentException("no object " + path);
+            return t._go;
         }
 
         // ---- the screen ----
@@ -343,10 +335,17 @@ namespace UnityEngine
                 else if (c is UI.Image i && i.sprite) sb.Append(" sprite=").Append(i.sprite.name);
                 else if (c is SpriteRenderer r && r.sprite) sb.Append(" sprite=").Append(r.sprite.name);
                 else if (c is AudioSource a && a.clip) sb.Append(" sound=").Append(a.clip.name).Append(a.isPlaying ? "(playing)" : "(stopped)").Append(" volume=").Append(a.volume);
+                else if (c is IHostView v && v.HostView != null) sb.Append(' ').Append(v.HostView);
             }
             sb.Append('\n');
             foreach (var child in go._transform._children.ToArray()) Dump(child._go, depth + 1, sb);
         }
+    }
+
+    /// <summary>Host use: a component that shows a state of its own on the stand-in's screen.</summary>
+    public interface IHostView
+    {
+        string HostView { get; }
     }
 
     public class YieldInstruction { }
