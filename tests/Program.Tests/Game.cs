@@ -26,10 +26,12 @@ namespace Program.Tests
 
         public void Dispose() { Directory.Delete(Data, true); }
 
-        public string Run(string script, string options = "")
+        /// <summary>Runs a script; with a clock rate the game's wall clock runs that many times faster (libfaketime).</summary>
+        public string Run(string script, string options = "", int clockRate = 0)
         {
             string exe = Path.Combine(AppContext.BaseDirectory, "example.dll");
-            var psi = new ProcessStartInfo("dotnet", "exec \"" + exe + "\" --data \"" + Data + "\" " + options)
+            string args = "exec \"" + exe + "\" --data \"" + Data + "\" " + options;
+            var psi = new ProcessStartInfo(clockRate > 0 ? "faketime" : "dotnet", clockRate > 0 ? "-f \"+0 x" + clockRate + "\" dotnet " + args : args)
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -48,9 +50,9 @@ namespace Program.Tests
         }
 
         /// <summary>Runs and checks that nothing failed: no exception, no command error.</summary>
-        public string Play(string script, string options = "")
+        public string Play(string script, string options = "", int clockRate = 0)
         {
-            string output = Run(script, options);
+            string output = Run(script, options, clockRate);
             Assert.DoesNotContain("Exception", output);
             Assert.DoesNotContain("error:", output);
             return output;
