@@ -30,6 +30,9 @@ namespace DemoProject
             UnitySingleton<AudioManager>.Instance.AlterBgmVolume(music.value);
             UnitySingleton<AudioManager>.Instance.AlterEffectVolume(sound.value);
             CloseUIForm();
+            // Back to the room: its taps and the cat's begging resume, as after the other screens.
+            DispatchEvent(true);
+            Singleton<EventManager>.Instance.DispatchEvent("coquetryUIOpen", unitEvent.SetValue(false));
         }
         /// <summary>
         /// 打开
