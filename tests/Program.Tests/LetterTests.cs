@@ -155,5 +155,29 @@ namespace Program.Tests
                 Assert.Contains("text=\"道具不足,是否前往商城。\"", Game.Block(output, "Canvas(Clone)", 4));
             }
         }
+    
+        [Fact]
+        public void HintsLeadToThePropertiesOrTheFoodShelfOrJustClose()
+        {
+            using (var game = new Game())
+            {
+                game.SkipTutorials();
+                game.Prefs("PhysicalPower", 0f);
+                string output = game.Play(OpenLetters + "press NextPage\nrelease NextPage\nwait 0.5\nclick btnCancel\nlook PopUp\n"
+                    + "press NextPage\nrelease NextPage\nwait 0.5\nclick btnConfirm\nwait 0.2\nlook PopUp\n"
+                    + "click Use0\nwait 0.2\nclick btnCancel\nlook PopUp\nclick Use0\nwait 0.2\nclick btnConfirm\nwait 1\nlook\n");
+                Assert.StartsWith("PopUp\n  ReadLetterWindow(Clone)", Game.Block(output, "PopUp", 1));
+                Assert.DoesNotContain("HintWindow", Game.Block(output, "PopUp", 1));
+                string properties = Game.Block(output, "PopUp", 2);
+                Assert.Contains("PropertiesWindow(Clone)", properties);
+                Assert.DoesNotContain("ReadLetterWindow", properties);
+                Assert.Contains("PropertiesWindow(Clone)", Game.Block(output, "PopUp", 3));
+                Assert.DoesNotContain("HintWindow", Game.Block(output, "PopUp", 3));
+                string store = Game.Block(output, "Canvas(Clone)");
+                Assert.Contains("GameStore(Clone)", store);
+                Assert.Contains("text=\"180\"", store);
+                Assert.DoesNotContain("PropertiesWindow", store);
+            }
+        }
     }
 }

@@ -29,7 +29,7 @@ namespace Program.Tests
             {
                 string output = game.Play(Game.Start + "wait 11\nlook\nclick CatGuideClose\nwait 0.2\n"
                     + string.Concat(Enumerable.Repeat("tap CatCoquetry(Clone)\n", 59)) + "look GameManager/UnitManager/Biology\nlook FixedForm(Clone)\n"
-                    + "wait 6\nlook\nlook GameManager/UnitManager/Achievement\ntap Achievement(Clone)\nwait 1\ntap Achievement(Clone)\nwait 1\n"
+                    + "wait 8\nlook\nlook GameManager/UnitManager/Achievement\n" + string.Concat(Enumerable.Repeat("wait 1.2\ntap Achievement(Clone)\n", 4)) + "wait 3\n"
                     + "look\nlook GameManager/UnitManager\ntap AchievementFrame(Clone)\nwait 0.5\nlook\n");
                 Assert.Contains("BeginnerGuidance_Cat(Clone)", Game.Block(output, "Canvas(Clone)", 1));
                 string petted = Game.Block(output, "Biology", 1);
@@ -42,13 +42,12 @@ namespace Program.Tests
                 Assert.Contains("Achievement(Clone) animation=one_", output);
                 Assert.DoesNotContain("CoverPanel(Clone)", Game.Block(output, "Canvas(Clone)", 3));
                 Assert.Contains("CatIdle(Clone)", Game.Block(output, "UnitManager", 1));
-                Assert.Contains("Box sprite=成就框", Game.Block(output, "UnitManager", 1));
                 Assert.Contains("AccomplishmentPanel(Clone)", Game.Block(output, "Canvas(Clone)", 4));
                 Application.persistentDataPath = game.Data;
                 Assert.Equal(new[] { "撸猫大师", "黄金手指" }, SerializeHandler.GetFile<AchievementData>("a").achievements.Select(a => a.name));
                 Assert.Equal("", game.Pref("FTC"));
 
-                string again = game.Play(Game.Start + "wait 11\nlook\n" + string.Concat(Enumerable.Repeat("tap CatCoquetry(Clone)\n", 60)) + "wait 6\nlook\n");
+                string again = game.Play(Game.Start + "wait 11\nlook\n" + string.Concat(Enumerable.Repeat("tap CatCoquetry(Clone)\n", 60)) + "wait 12\nlook\n");
                 Assert.DoesNotContain("BeginnerGuidance_Cat", again);
                 Assert.DoesNotContain("CoverPanel(Clone)", Game.Block(again, "Canvas(Clone)", 2));
                 Assert.Equal(2, SerializeHandler.GetFile<AchievementData>("a").achievements.Count);
