@@ -205,12 +205,6 @@ namespace DragonBones
 
         public void AddEventListener(string type, ListenerDelegate<EventObject> listener) { AddDBEventListener(type, listener); }
 
-        public void RemoveDBEventListener(string type, ListenerDelegate<EventObject> listener)
-        {
-            ListenerDelegate<EventObject> existing;
-            if (_listeners.TryGetValue(type, out existing)) _listeners[type] = existing - listener;
-        }
-
         internal void Dispatch(string type, string name, AnimationState state)
         {
             ListenerDelegate<EventObject> listener;

@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
 
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         class InvokeEntry { public MonoBehaviour owner; public string method; public float time; }
 
@@ -158,7 +158,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             _coroutines.Add(co);
             Advance(co);
@@ -206,7 +206,6 @@ namespace UnityEngine
                 if (!co.owner) { Finish(co); continue; }
                 bool ready;
                 if (co.waiting is WaitForSeconds) ready = Time.time >= co.resumeAt;
-                else if (co.waiting is Coroutine other) ready = other.done;
                 else ready = frameCount > co.waitFrame;
                 if (ready) Advance(co);
             }
@@ -215,11 +214,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
             _invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay - 1e-5f });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            _invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
         // ---- destroy ----
@@ -353,7 +347,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;
@@ -370,7 +363,5 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
     }
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -75,10 +73,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool asset)
         {
@@ -117,8 +111,6 @@ namespace UnityEngine
         }
 
         internal void SetActiveQuiet(bool value) { _activeSelf = value; }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -191,16 +183,6 @@ namespace UnityEngine
             foreach (var child in go._transform._children.ToArray()) Collect(child._go, includeInactive, result);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = _transform; t != null; t = t._parent)
-            {
-                var c = t._go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         /// <summary>Finds an active object by name, or by a path of names ("A/B/C").</summary>
         public static GameObject Find(string name)
         {
@@ -229,7 +211,6 @@ namespace UnityEngine
         public Transform transform { get { return _go._transform; } }
         public string tag { get { return _go.tag; } set { _go.tag = value; } }
 
-        public bool CompareTag(string t) { return _go.tag == t; }
         public T GetComponent<T>() { return _go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _go.GetComponent(type); }
         public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
@@ -238,7 +219,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _go.GetComponentsInChildren<T>(includeInactive); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { _go.GetComponentsInChildren(includeInactive, result); }
-        public T GetComponentInParent<T>() { return _go.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -251,8 +231,6 @@ namespace UnityEngine
             get { return m_Enabled; }
             set { if (m_Enabled == value) return; m_Enabled = value; Engine.SyncComponent(this); }
         }
-
-        public bool isActiveAndEnabled { get { return live; } }
 
         /// <summary>Called by the engine when the component goes live (true) or stops (false).</summary>
         internal virtual void OnLiveChanged(bool isLive) { }
@@ -272,15 +250,8 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -312,8 +283,6 @@ namespace UnityEngine
             get { return _parent; }
             set { SetParent(value); }
         }
-
-        public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -391,7 +360,6 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) { position = position + translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
     }
@@ -409,7 +377,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
     }
 

@@ -79,7 +79,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         }
 
-        public static void Save() { }
 
         /// <summary>Host use: every key with its value, one a line, sorted.</summary>
         public static string Dump()
@@ -101,26 +100,24 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
-    public enum KeyCode { None = 0, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { None = 0, Mouse0 = 323 }
 
     public static class Input
     {
-        static bool _held, _down, _up;
+        static bool _down, _up;
 
         public static Vector3 mousePosition { get; internal set; }
 
-        internal static void Press() { _held = true; _down = true; }
-        internal static void Release() { _held = false; _up = true; }
+        internal static void Press() { _down = true; }
+        internal static void Release() { _up = true; }
         internal static void EndFrame() { _down = false; _up = false; }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && _down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && _up; }
-        public static bool GetMouseButton(int button) { return button == 0 && _held; }
         public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 && _down; }
         public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 && _up; }
     }
@@ -142,14 +139,11 @@ namespace UnityEngine
             _names.Add(layerName);
             return _names.Count - 1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < _names.Count ? _names[layer] : ""; }
     }
 
     public sealed class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public static Camera main
         {
@@ -183,7 +177,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         internal virtual bool Box(out Vector2 min, out Vector2 max) { min = max = Vector2.zero; return false; }
 
@@ -213,16 +206,11 @@ namespace UnityEngine
         public Vector2 Center { get { Vector2 min, max; Box(out min, out max); return (min + max) * 0.5f; } }
     }
 
-    public sealed class Rigidbody2D : Component
-    {
-        public float gravityScale = 1f;
-    }
+    public sealed class Rigidbody2D : Component { }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Transform transform { get { return collider ? collider.transform : null; } }
     }
 
     public static class Physics2D
@@ -235,7 +223,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
                 foreach (var c in go.components)
                     if (c is Collider2D col && col.enabled && col.Contains(origin))
-                        return new RaycastHit2D { collider = col, point = origin };
+                        return new RaycastHit2D { collider = col };
             }
             return new RaycastHit2D();
         }
@@ -292,14 +280,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public int sortingOrder;
-        public Material material;
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public sealed class ParticleSystem : Component
