@@ -14,6 +14,9 @@ namespace GameHost
     {
         const float Frame = 1f / 60f;
         static readonly Vector2 Corner = new Vector2(0, 0);
+        /// <summary>With --realtime: frames never run ahead of the clock, so a server's reply comes within the game's timeouts.</summary>
+        static System.Diagnostics.Stopwatch clock;
+        static int frame;
 
         public static int Main(string[] args)
         {
@@ -25,6 +28,7 @@ namespace GameHost
                 {
                     case "--data": data = Path.GetFullPath(args[++i]); break;
                     case "--server": server = args[++i]; break;
+                    case "--realtime": clock = System.Diagnostics.Stopwatch.StartNew(); break;
                     case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
                     case "--screen":
                         var wh = args[++i].Split('x');
@@ -71,49 +75,49 @@ namespace GameHost
             {
                 case "wait":
                     int frames = w.Length > 1 ? (int)Math.Round(Num(w[1]) * 60) : 1;
-                    for (int i = 0; i < frames; i++) Engine.Step(Frame);
+                    for (int i = 0; i < frames; i++) Step();
                     break;
                 case "press":
                     Engine.Mouse(Corner, true);
                     Engine.PointerDown(Engine.FindObject(rest));
-                    Engine.Step(Frame);
+                    Step();
                     break;
                 case "release":
                     Engine.Mouse(Corner, false);
                     Engine.PointerUp(Engine.FindObject(rest));
-                    Engine.Step(Frame);
+                    Step();
                     break;
                 case "click":
                     var go = Engine.FindObject(rest);
                     Engine.Mouse(Corner, true);
                     Engine.PointerDown(go);
-                    Engine.Step(Frame);
+                    Step();
                     Engine.Mouse(Corner, false);
                     Engine.PointerUp(go);
                     Engine.Click(go);
-                    Engine.Step(Frame);
+                    Step();
                     break;
                 case "tap":
                     var box = Engine.FindObject(rest).GetComponent<BoxCollider2D>();
                     if (box == null) throw new ArgumentException(rest + " has no BoxCollider2D");
                     Vector2 at = Camera.main.WorldToScreenPoint(box.Center);
                     Engine.Mouse(at, true);
-                    Engine.Step(Frame);
+                    Step();
                     Engine.Mouse(at, false);
-                    Engine.Step(Frame);
+                    Step();
                     break;
                 case "drag":
                     var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
                     var move = new Vector2(Num(w[1]), Num(w[2]));
                     Engine.Mouse(start, true);
-                    Engine.Step(Frame);
+                    Step();
                     for (int i = 1; i <= 4; i++)
                     {
                         Engine.Mouse(start + move * (i / 4f));
-                        Engine.Step(Frame);
+                        Step();
                     }
                     Engine.Mouse(start + move, false);
-                    Engine.Step(Frame);
+                    Step();
                     break;
                 case "type":
                     Engine.FindObject(w[1]).GetComponent<InputField>().text = w.Length > 2 ? w[2] : "";
@@ -133,6 +137,14 @@ namespace GameHost
                 default:
                     throw new ArgumentException("unknown command");
             }
+        }
+
+        static void Step()
+        {
+            Engine.Step(Frame);
+            if (clock == null) return;
+            long ahead = (long)(++frame * Frame * 1000) - clock.ElapsedMilliseconds;
+            if (ahead > 0) System.Threading.Thread.Sleep((int)ahead);
         }
 
         static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
