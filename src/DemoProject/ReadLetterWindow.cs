@@ -109,7 +109,7 @@ namespace DemoProject
                 // Pages advance up to _MaxPageNnumber - 1. Past the last page, the next numbered
                 // file is loaded and reading starts at its page 0. For example, page 9 of a
                 // 10-page file 2 moves to page 0 of file 3. If that file does not load, fileNumber
-                // is restored, the end notice is shown, and nothing is saved.
+                // and contents are restored, the end notice is shown, and nothing is saved.
                 if (_pageNnumber < _MaxPageNnumber - 1)
                 {
                     _pageNnumber++;
@@ -118,7 +118,7 @@ namespace DemoProject
                 {
                     fileNumber++;
                     contents = FileHandler.OnReadResExcel("web_content" + fileNumber.ToString());
-                    if (contents == null) { LetterText.text = "您已看完目前版本的全部信件，敬请期待后续！"; fileNumber--; return; }
+                    if (contents == null) { LetterText.text = "您已看完目前版本的全部信件，敬请期待后续！"; fileNumber--; contents = FileHandler.OnReadResExcel("web_content" + fileNumber.ToString()); return; }
                     else { _MaxPageNnumber = contents.Count; _pageNnumber = 0; }
                 }
                 // Saved before the page is drawn, so a restart resumes here.

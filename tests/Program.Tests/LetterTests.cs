@@ -63,11 +63,13 @@ namespace Program.Tests
                 Assert.Contains("BeginnerGuidance_Plot(Clone)", Game.Block(output, "Canvas(Clone)", 6));
                 Assert.Equal("1", game.Pref("SetPlotSlotObjects"));
 
-                string again = game.Play(OpenLetters + "click ReadLetterWindow(Clone)/Close\nwait 0.5\nlook GameManager\n");
+                string again = game.Play(OpenLetters + Pages(1) + "look\nclick ReadLetterWindow(Clone)/Close\nwait 0.5\nlook GameManager\n");
+                Assert.Contains("全部信件", again);
                 Assert.Contains("First sprite=日历0\n", again);
                 Assert.Contains("Second sprite=日历3\n", again);
                 Assert.Equal("0", game.Pref("Season"));
                 Assert.Equal("2009", game.Pref("Year"));
+                Assert.Equal("03", game.Pref("Month"));
             }
         }
 
