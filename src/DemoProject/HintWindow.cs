@@ -91,6 +91,7 @@ namespace DemoProject
                     case 2:
                         CloseUIForm();
                         DispatchEvent(true);
+                        Singleton<EventManager>.Instance.DispatchEvent("coquetryUIOpen", unitEvent.SetValue(false));
                         break;
                     case 3:
                         CloseUIForm();

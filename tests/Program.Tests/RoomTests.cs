@@ -87,6 +87,7 @@ namespace Program.Tests
                 Assert.Contains("Role(Clone)", back);
                 Assert.DoesNotContain("CatWork(Clone)", back);
                 Assert.Equal("1", game.Pref("DOUBLEREPLYBOOL"));
+                Assert.Contains("CatCoquetry(Clone)", game.Play(Game.Start + "tap Door(Clone)\nwait 0.2\nclick btnCancel\nwait 11\nlook GameManager/UnitManager/Biology\n"));
             }
         }
 
