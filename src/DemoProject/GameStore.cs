@@ -408,11 +408,11 @@ namespace DemoProject
                         _showcase_2_Image[i].sprite = commodity_1_Image[i];
                         if (PlayerPrefs.GetString(_showcase_1_CommodityName[i]) == "0")
                         {
-                            _showcase_1_HasBeenSoldOut[i].SetActive(false);
+                            _showcase_2_HasBeenSoldOut[i].SetActive(false);
                         }
                         else
                         {
-                            _showcase_1_HasBeenSoldOut[i].SetActive(true);
+                            _showcase_2_HasBeenSoldOut[i].SetActive(true);
                         }
                         _showcase_2_Objects[i].SetActive(true);
                     }

@@ -58,11 +58,13 @@ namespace Program.Tests
                 game.SkipTutorials();
                 game.Prefs("Money", 800f);
                 string output = game.Play(Store + "click Showcase1/Slot2\nlook Buy\nclick btnBuy\nlook MallTips\nclick AcquireClose\nlook Showcase1\n"
-                    + "drag -300 0\nwait 0.5\nlook Showcase2\nclick Showcase2/Slot4\nclick Augment\nclick Augment\nlook Inquiry\nclick btnInquiry\nlook Acquire\nlook\n");
+                    + "drag -300 0\nwait 0.5\nlook Showcase2\nclick Showcase2/Slot4\nclick Augment\nclick Augment\nlook Inquiry\nclick btnInquiry\nlook Acquire\nlook\n"
+                    + "click AcquireClose\ndrag 300 0\nwait 0.5\nlook Showcase2\n");
                 Assert.Contains("Image sprite=龙珠\n  Describe text=\"龙珠\"\n  Text text=\"是否花费 250 购买？\"", output);
                 Assert.Contains("Acquire\n    Image sprite=龙珠\n    Text text=\"恭喜获得：龙珠\"", output);
                 Assert.Contains("Slot2 sprite=龙珠\n    Price text=\"250\"\n    SoldOut sprite=售罄", output);
                 Assert.Contains("Slot4 sprite=抗饿天使牌至尊饼干\n    Price text=\"180\"", Game.Block(output, "Showcase2"));
+                Assert.Contains("Slot2 sprite=龙珠\n    Price text=\"250\"\n    SoldOut sprite=售罄", Game.Block(output, "Showcase2", 3));
                 Assert.Contains("Describe text=\"抗饿天使牌至尊饼干：体力+40\"\n  Hint text=\"抗饿天使牌至尊饼干 单件价格：180\"\n  Number text=\"3\"", output);
                 Assert.Contains("Text text=\"恭喜获得：抗饿天使牌至尊饼干 X：3\"", output);
                 Assert.Contains("Text text=\"55/50\"", output);
