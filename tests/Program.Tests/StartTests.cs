@@ -66,7 +66,7 @@ namespace Program.Tests
             using (var game = new Game())
             {
                 game.SkipTutorials();
-                string output = game.Play(Game.Start + "look AudioManager\nwait 2\nlook AudioManager\nwait 1\nlook AudioManager\n");
+                string output = game.Play(Game.Start + "look AudioManager\nwait 241\nlook AudioManager\nwait 120\nlook AudioManager\n");
                 var sounds = System.Text.RegularExpressions.Regex.Matches(output, "AudioManager sound=(\\S+)\\(playing\\)");
                 Assert.Equal(new[] { "BGM", "街道", "BGM" }, new[] { sounds[0].Groups[1].Value, sounds[1].Groups[1].Value, sounds[2].Groups[1].Value });
             }
