@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using DemoProject;
 using UnityEngine;
 using Xunit;
@@ -56,12 +55,16 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheChosenStoryPlaysNextAndIsThenCleared()
+        public void TheChosenStoryPlaysNextStoppingAndResumingTheMusicAndIsThenCleared()
         {
-            using (var game = WithSlots("黑天鹅之死", "离开"))
+            using (var game = WithSlots("黑天鹅之死", "敲门"))
             {
-                string output = game.Play(OpenStory + "look StoryWindow(Clone)\n" + Next + Next + "look\n");
-                Assert.Contains("text=\"还是明天再回信吧。\"", output);
+                string output = game.Play(Game.Start + "click Plot_1\nwait 1.6\nlook AudioManager\nwait 1.4\n" + Next + "look AudioManager\n" + Next + "look\n" + Next);
+                string knock = Game.Block(output, "AudioManager", 1);
+                Assert.Contains("AudioManager sound=BGM(stopped)", knock);
+                Assert.Contains("sound=敲门(stopped)", knock);
+                Assert.Contains("AudioManager sound=BGM(playing)", Game.Block(output, "AudioManager", 2));
+                Assert.Contains("text=\"谢谢！\"", output);
                 Assert.Equal("", Saved(game).choose);
                 Assert.Equal("黑天鹅之死", Saved(game).storyName);
             }
@@ -111,7 +114,7 @@ namespace Program.Tests
                 Assert.Equal("离开", Saved(game).choose);
             }
             Application.dataPath = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../src"));
-            Assert.Equal(new[] { "1_0", "敲门", "离开", "黑天鹅之死" }, new LoadStoryHandler().LoadAllStory().Select(s => s.Trim()));
+            Assert.Equal(new[] { "1_0", "敲门", "离开", "黑天鹅之死" }, new LoadStoryHandler().LoadAllStory());
         }
     }
 }
