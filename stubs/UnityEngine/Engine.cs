@@ -116,7 +116,6 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.realtimeSinceStartup += deltaTime;
 
             for (bool again = true; again;)
             {

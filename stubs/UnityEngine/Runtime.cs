@@ -12,7 +12,9 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
+        static readonly System.Diagnostics.Stopwatch _sinceStartup = System.Diagnostics.Stopwatch.StartNew();
+        /// <summary>The real time since the start, however fast the host runs frames.</summary>
+        public static float realtimeSinceStartup { get { return (float)_sinceStartup.Elapsed.TotalSeconds; } }
     }
 
     public static class Screen
