@@ -22,6 +22,9 @@ namespace Program.Tests
 
         public readonly string Data = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>The time zone (TZ) the game runs in, when set.</summary>
+        public string TimeZone;
+
         public Game() { Directory.CreateDirectory(Data); }
 
         public void Dispose() { Directory.Delete(Data, true); }
@@ -38,6 +41,7 @@ namespace Program.Tests
                 RedirectStandardError = true,
                 UseShellExecute = false
             };
+            if (TimeZone != null) psi.Environment["TZ"] = TimeZone;
             using (var p = Process.Start(psi))
             {
                 var err = p.StandardError.ReadToEndAsync();

@@ -24,18 +24,20 @@ namespace Program.Tests
         /// <summary>An address where no server listens.</summary>
         const string NoServer = "--server 127.0.0.9";
 
-        /// <summary>The built stand-in server in a child process on 127.0.0.1:6688, for the life of this object.</summary>
+        /// <summary>The built stand-in server in a child process on 127.0.0.1:6688 (in a time zone when given), for the life of this object.</summary>
         sealed class GameServer : IDisposable
         {
             readonly Process _process;
 
-            public GameServer()
+            public GameServer(string timeZone = null)
             {
                 string tests = AppContext.BaseDirectory, root = tests;
                 while (!Directory.Exists(Path.Combine(root, "src", "Resources"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
                 string build = Path.GetRelativePath(Path.Combine(root, "tests", "Program.Tests"), tests);
                 string dll = Path.Combine(root, "stubs", "GameServer", build, "Program.dll");
-                _process = Process.Start(new ProcessStartInfo("dotnet", "exec \"" + dll + "\"") { RedirectStandardOutput = true, UseShellExecute = false });
+                var psi = new ProcessStartInfo("dotnet", "exec \"" + dll + "\"") { RedirectStandardOutput = true, UseShellExecute = false };
+                if (timeZone != null) psi.Environment["TZ"] = timeZone;
+                _process = Process.Start(psi);
                 Assert.True(_process.StandardOutput.ReadLine()?.StartsWith("listening") == true, "the game server did not start; is port 6688 in use?");
                 _process.StandardOutput.ReadToEndAsync();
             }
@@ -151,34 +153,42 @@ namespace Program.Tests
             }
         }
 
-        [Fact]
-        public void TheServersGiftIsTakenOnlyWhenItsTimeIsAMealHour()
+        /// <summary>A time zone whose local hour is now the given one (the Etc zones' signs are reversed).</summary>
+        static string ZoneAt(int hour)
         {
-            using (var server = new GameServer())
-            {
-                var reply = server.Send((ProtocolFlag.HOMEGIFT, new ProtocolPkg { pkg = new GiftPkg { ticks = DateTime.Now.Ticks } }));
-                Assert.Equal(ProtocolFlag.HOMEGIFT, reply.flag);
-                var gift = (GiftPkg)reply.pkg.pkg;
-                Assert.InRange(DateTime.Now.Ticks - gift.ticks, 0, TimeSpan.TicksPerMinute);
+            int offset = (hour - DateTime.UtcNow.Hour + 36) % 24 - 12;
+            return "Etc/GMT" + (offset <= 0 ? "+" : "-") + Math.Abs(offset);
+        }
 
-                Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "gift-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(Application.persistentDataPath);
-                try
-                {
-                    foreach (int hour in new[] { 11, 12, 13, 17, 18, 20, 21 })
-                    {
-                        var unit = new GameObject("Gift").AddComponent<GiftUnit>();
-                        unit.food = new GameObject("Food");
-                        unit.food.SetActive(false);
-                        unit.Init(null);
-                        gift.ticks = DateTime.Today.AddHours(hour).AddMinutes(30).Ticks;
-                        unit.ReceiveMsg(reply);
-                        Assert.Equal(hour == 12 || hour >= 18 && hour <= 20, unit.food.activeSelf);
-                    }
-                    Assert.InRange(DateTime.Now.Ticks - SerializeHandler.GetFile<PlayerData>("p").takeOutTimer, 0, TimeSpan.TicksPerMinute);
-                }
-                finally { Directory.Delete(Application.persistentDataPath, true); }
+        /// <summary>
+        /// The game and the server in one time zone, the last gift two days ago: the room for 22 s, a tap on the gift.
+        /// A request that goes out while the game still connects is lost; the game asks again every 10 s.
+        /// </summary>
+        static string GiftAt(int hour)
+        {
+            string zone = ZoneAt(hour);
+            using (var server = new GameServer(zone))
+            using (var game = new Game { TimeZone = zone })
+            {
+                game.SkipTutorials();
+                game.Prefs("PhysicalPower", 30f);
+                Application.persistentDataPath = game.Data;
+                SerializeHandler.SerializeToBinary(new PlayerData { takeOutTimer = DateTime.Now.AddDays(-2).Ticks }, "p");
+                return game.Play(Game.Start + "wait 22\nlook Gift(Clone)\ntap Gift(Clone)\nwait 0.5\nlook Gift(Clone)\nlook FixedForm(Clone)\n", "--realtime");
             }
+        }
+
+        [Fact]
+        public void AtAMealHourTheGiftShowsFoodWhoseTapGivesTwentyAndOutsideItNone()
+        {
+            string meal = GiftAt(19);
+            Assert.Contains("Food sprite=压缩饼干", Game.Block(meal, "Gift(Clone)", 1));
+            Assert.DoesNotContain("Food", Game.Block(meal, "Gift(Clone)", 2));
+            Assert.Contains("text=\"50/50\"", meal);
+
+            string afternoon = GiftAt(15);
+            Assert.DoesNotContain("Food", afternoon);
+            Assert.Contains("text=\"30/50\"", afternoon);
         }
     }
 }
