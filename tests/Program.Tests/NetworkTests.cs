@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using RoomUnit;
 using Server;
 using UnityEngine;
 using Xunit;
