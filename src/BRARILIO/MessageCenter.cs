@@ -26,17 +26,6 @@ namespace BRARILIO
         }
 
         /// <summary>
-        /// 取消消息的监听
-        /// </summary>
-        public static void RemoveMsgListener(string messageType, DelMessageDelivery handler)
-        {
-            if (_dicMessages.ContainsKey(messageType))
-            {
-                _dicMessages[messageType] -= handler;
-            }
-        }
-
-        /// <summary>
         /// 发送消息
         /// </summary>
         public static void SendMessage(string messageType, KeyValuesUpdate kv)

@@ -1,7 +1,6 @@
-// Stand-in for the sharing SDK: it takes a share for a platform, records it and reports the
-// result to the caller's handler at once. Nothing goes over the network.
+// Stand-in for the sharing SDK: it takes a share for a platform and reports the result to the
+// caller's handler at once. Nothing goes over the network.
 using System;
-using System.Collections.Generic;
 
 namespace ShareSDK
 {
@@ -13,16 +12,12 @@ namespace ShareSDK
     {
         static readonly string[] _platforms = { "WeChatMoments", "WeChat", "Microblog" };
 
-        /// <summary>Every share taken, in order.</summary>
-        public readonly List<string> shares = new List<string>();
-
         public ShareResultHandler resultHandler;
 
         /// <summary>Shares to a platform the SDK knows; any other name fails.</summary>
         public void Share(string platform)
         {
             bool known = Array.IndexOf(_platforms, platform) >= 0;
-            if (known) shares.Add(platform);
             Console.WriteLine("ShareSDK: " + (known ? "shared to " : "unknown platform ") + platform);
             if (resultHandler != null) resultHandler(platform, known ? ShareState.Success : ShareState.Fail);
         }
