@@ -276,8 +276,8 @@ namespace BRARILIO
             UnitySingleton<AudioManager>.Instance.PlayEffectAudio("主页所有UI点击声");
             if (value == 0)
             {
-                // Empty input is ignored without any message.
-                if (inputField.text == string.Empty)
+                // Empty input, or a notice still standing in the field, is ignored without any message.
+                if (inputField.text == string.Empty || inputField.text == "昵称过长" || inputField.text == "非法关键字")
                     return;
 
                 // On a failed check the notice replaces the typed text, so the user sees it in the
@@ -353,7 +353,7 @@ namespace BRARILIO
                         extensionSpring.SetActive(true);
                     }
                         rectExtensionSpring.sizeDelta = new Vector2(1022, -rectContent.anchoredPosition.y);
-                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.position.x, rectContent.anchoredPosition.y / 2);
+                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, rectContent.anchoredPosition.y / 2);
                 }
                 else
                 {
@@ -398,7 +398,7 @@ namespace BRARILIO
                             { extensionSpringDown.SetActive(true); }
                             extensionSpringDown.SetActive(true);
                             rectExtensionSpringDown.sizeDelta = new Vector2(1022, rectContent.anchoredPosition.y - distance);
-                            rectExtensionSpringDown.anchoredPosition = new Vector2(rectExtensionSpringDown.position.x, ((rectContent.anchoredPosition.y - distance) / 2) + 100);
+                            rectExtensionSpringDown.anchoredPosition = new Vector2(rectExtensionSpringDown.anchoredPosition.x, ((rectContent.anchoredPosition.y - distance) / 2) + 100);
                         }
                         else
                         {

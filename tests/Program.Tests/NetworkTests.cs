@@ -113,11 +113,12 @@ namespace Program.Tests
                 game.SkipTutorials();
                 string confirm = Confirm + "look MessageBoardPanel(Clone)\n";
                 string output = game.Play(Open + confirm + Nickname + "一二三四五六七八九十一\n" + confirm +
-                    Nickname + "大笨蛋\n" + confirm + Nickname + "一二三四五六七八九十\n" + confirm, NoServer);
+                    Nickname + "大笨蛋\n" + confirm + confirm + Nickname + "一二三四五六七八九十\n" + confirm, NoServer);
                 Assert.Contains("Nickname input=\"\"", Game.Block(output, "EditData", 1));
                 Assert.Contains("Nickname input=\"昵称过长\"", Game.Block(output, "EditData", 2));
                 Assert.Contains("Nickname input=\"非法关键字\"", Game.Block(output, "EditData", 3));
-                Assert.Equal(3, Regex.Matches(output, "EditData").Count);
+                Assert.Contains("Nickname input=\"非法关键字\"", Game.Block(output, "EditData", 4));
+                Assert.Equal(4, Regex.Matches(output, "EditData").Count);
                 Assert.Contains("MessageBoard\n", output);
                 Assert.Equal("一二三四五六七八九十", game.Pref("nickname"));
             }
