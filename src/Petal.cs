@@ -137,8 +137,8 @@ public class Petal : MonoBehaviour
             }
             else
             {
-                // Fully faded: back to the spawn points with reset colours and a new sprite. The
-                // falling branch then returns lifeTime to -20.
+                // Fully faded: back to the spawn points with reset colours, a new sprite and no
+                // pending stop. The falling branch then returns lifeTime to -20.
                 gameObject.transform.localPosition = SeasonGenericPoint.seasonGenericPoint.transform.localPosition;
                 instance.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
                 sprite_Color_A = 0.83f;
@@ -160,6 +160,7 @@ public class Petal : MonoBehaviour
                 }
                 sprite.sprite = petalsAtlas[spriteValue];
                 shadowSprite.sprite = petalsAtlas[spriteValue];
+                delayTriggerBool = false;
                 delayToStay = .1f;
             }
         }
