@@ -50,7 +50,7 @@ public class ExcelHandler
                 configs.Add(new ExcelConfig { name = s[0], id = s[1], timer = s[2], content = s[3] });
             }
         }
-        Debug.Log("config:" + configs == null);
+        Debug.Log("config:" + (configs == null));
         return configs;
     }
 

@@ -26,7 +26,7 @@ public class FileHandler
         fileStream.Write(bytes, 0, bytes.Length);
         fileStream.Close();
 
-        File.Create(s_file_path + "/md5.csv");
+        File.Create(s_file_path + "/md5.csv").Close();
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public class FileHandler
     public static string ToSBC(string input)
     {
         // Maps ASCII 33 to 126 to U+FF01 to U+FF5E by adding 65248, and space to U+3000.
-        // Characters below 32, such as newlines, are shifted as well.
+        // Characters below 32, such as newlines and tabs, are kept.
         char[] c = input.ToCharArray();
         for (int i = 0; i < c.Length; i++)
         {
@@ -131,7 +131,7 @@ public class FileHandler
             {
                 c[i] = (char)12288;
             }
-            else if (c[i] < 127)
+            else if (c[i] > 32 && c[i] < 127)
             {
                 // For example, 'A' (65) becomes 65313, U+FF21.
                 c[i] = (char)(c[i] + 65248);
@@ -201,6 +201,8 @@ public class FileHandler
         {
             Debug.Log(strs[i]);
         }
+        assetbundle.Unload(false);
+        www.Dispose();
     }
 
     public static IEnumerator ReadAB()
@@ -222,5 +224,6 @@ public class FileHandler
         {
             Debug.Log(strs[i]);
         }
+        assetbundle.Unload(false);
     }
 }

@@ -72,6 +72,7 @@ public class Network : UnitySingleton<Network>
         {
             if (!_clientSocket.Connected)
             {
+                ((Socket)result.AsyncState).Close();
                 _outCount += 1;
                 if (_outCount <= 3)
                 {
@@ -114,7 +115,11 @@ public class Network : UnitySingleton<Network>
                 return;
             int len = _clientSocket.EndReceive(result);
             if (len <= 0)
+            {
+                // The server closed the connection: close this end too, so the next send reconnects.
+                Close();
                 return;
+            }
             _receivePkg.ParseMsg(len, ParseMsg);
             ReceivePkg();
         }

@@ -20,7 +20,16 @@ public class ReceivePkg
 
             int pkgLen = BitConverter.ToInt32(Buffer, 0);//包长度 = 4 + 内容大小
             if (pkgLen > Offset - 4)//数据未接受完成
+            {
+                // A package longer than the buffer gets a buffer it fits in, so receiving goes on.
+                if (pkgLen + 4 > Buffer.Length)
+                {
+                    byte[] buffer = Buffer;
+                    Array.Resize(ref buffer, pkgLen + 4);
+                    Buffer = buffer;
+                }
                 break;
+            }
 
             ProtocolFlag flag = (ProtocolFlag)BitConverter.ToInt32(Buffer, 4);//协议包类型
 

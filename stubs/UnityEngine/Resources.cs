@@ -406,6 +406,7 @@ namespace UnityEngine
         public byte[] bytes { get { return File.ReadAllBytes(_path); } }
         public string text { get { return File.ReadAllText(_path); } }
         public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory(bytes); } }
+        public void Dispose() { }
     }
 
     /// <summary>A bundle here is a zip file; each entry becomes a TextAsset.</summary>
@@ -437,6 +438,9 @@ namespace UnityEngine
         }
 
         public Object[] LoadAllAssets() { return _assets.ToArray(); }
+
+        /// <summary>Releases the bundle; assets already loaded from it stay.</summary>
+        public void Unload(bool unloadAllLoadedObjects) { _assets.Clear(); }
 
         public T[] LoadAllAssets<T>() where T : Object
         {

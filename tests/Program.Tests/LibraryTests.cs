@@ -52,6 +52,7 @@ namespace Program.Tests
             string wide = FileHandler.ToSBC("Page 1!");
             Assert.Equal("Ｐａｇｅ\u3000１！", wide);
             Assert.Equal("Page 1!", FileHandler.ToDBC(wide));
+            Assert.Equal("Ａ\n\tＢ", FileHandler.ToSBC("A\n\tB"));
 
             FileHandler.OnWriteAB("ab", new List<byte[]> { new byte[] { 1, 2 }, new byte[] { 3 } });
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(_dir, "u", "ab")));
@@ -61,7 +62,7 @@ namespace Program.Tests
             Application.version = "2.0";
             FileHandler.CheckVersionsFile();
             Assert.Equal("1.0", File.ReadAllText(Path.Combine(_dir, "u", "version")));
-            Assert.True(File.Exists(Path.Combine(_dir, "u", "md5.csv")));
+            File.WriteAllText(Path.Combine(_dir, "u", "md5.csv"), "a,1");
         }
 
         [Fact]
@@ -121,6 +122,19 @@ namespace Program.Tests
             Assert.Equal(ProtocolFlag.HOMEGIFT, got[2].flag);
             Assert.Equal(42, ((GiftPkg)got[2].pkg.pkg).ticks);
             Assert.Equal(0, receive.Offset);
+
+            var page = new MsgPkg(100);
+            for (int i = 0; i < 100; i++) page.msg[i] = new string('字', 35);
+            byte[] large = PksHelper.ProcessSendPkg(ProtocolFlag.MESSAGEBOARD, new ProtocolPkg { cmd = "update", pkg = page });
+            for (int sent = 0; sent < large.Length && receive.Size > 0; )
+            {
+                int len = Math.Min(receive.Size, large.Length - sent);
+                Array.Copy(large, sent, receive.Buffer, receive.Offset, len);
+                receive.ParseMsg(len, got.Add);
+                sent += len;
+            }
+            Assert.Equal(4, got.Count);
+            Assert.Equal(new string('字', 35), ((MsgPkg)got[3].pkg.pkg).msg[99]);
         }
 
         [Fact]
