@@ -360,7 +360,7 @@ namespace DemoProject
 
             Singleton<EventManager>.Instance.AddEventListener("switchAction", delegate (string name, object obj)
             {
-                (obj as RoomUnit.UnitEventClass<Action<bool>>).Value((_parameter[1] > (_parameter[1] / 2)));
+                (obj as RoomUnit.UnitEventClass<Action<bool>>).Value((_parameter[1] > (parameterAtPresentMAX[1] / 2)));
             });
             #endregion
 

@@ -128,7 +128,7 @@ namespace RoomUnit
 
         public void AddQueue(string achievementName)
         {
-            AddAchievement("one_1");
+            AddAchievement(achievementName == AchievementConst.CAT2 ? "two_1" : "one_1");
         }
 
         public void UseQueue(CatHandler handler)

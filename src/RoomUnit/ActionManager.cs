@@ -167,7 +167,7 @@ namespace RoomUnit
                         {
                             CoquetryInit(() =>
                             {
-                                isMAnimation = false;
+                                isMAnimation = true;
                                 CoquetryCallback();
                             });
                             time = 0;

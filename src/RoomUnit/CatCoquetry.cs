@@ -128,8 +128,13 @@ namespace RoomUnit
         public void OpenUIStopAnimation()
         {
             base.armature.animation.Reset();
+            this.catHead.HideUnit();
             this.catHandler?.Invoke();
             loopCount = 0;
+            clickCount = 0;
+            isFirstClick = false;
+            this.comboNode.gameObject.SetActive(false);
+            this.comboFont.gameObject.SetActive(false);
             IsPlay = false;
         }
         /// <summary>

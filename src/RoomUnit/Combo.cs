@@ -19,7 +19,8 @@ namespace RoomUnit
         }
         private void AnimatorPlay(bool isPlayAnimator)
         {
-            animator.Play("Combo", 0, 0);
+            if (isPlayAnimator)
+                animator.Play("Combo", 0, 0);
             isPlay = isPlayAnimator;
         }
         public void AniamtionCallback()

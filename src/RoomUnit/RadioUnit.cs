@@ -91,6 +91,8 @@ namespace RoomUnit
                     {
                         isChangeAudio = false;
                         UnitySingleton<AudioManager>.Instance.PlayBgmAudio("BGM", true);
+                        radioAction.SetValue(false);
+                        Singleton<EventManager>.Instance.DispatchEvent("RadioUnit", radioAction);
                         armature.animation.Reset();
                         musicArmature.animation.Play(OtherAction.MUSICEND, 1);
                     }

@@ -125,7 +125,7 @@ namespace RoomUnit {
 		private string GetComponentName(string name) {
 			string componentName = string.Empty;
 			_componentNameMap.TryGetValue(name, out componentName);
-			return componentName;
+			return componentName ?? string.Empty;
 		}
 
 		public void MouseDown(string name) {

@@ -29,7 +29,7 @@ namespace Program.Tests
             {
                 string output = game.Play(Game.Start + "wait 11\nlook\nclick CatGuideClose\nwait 0.2\n"
                     + string.Concat(Enumerable.Repeat("tap CatCoquetry(Clone)\n", 59)) + "look GameManager/UnitManager/Biology\nlook FixedForm(Clone)\n"
-                    + "wait 8\nlook\nlook GameManager/UnitManager/Achievement\n" + string.Concat(Enumerable.Repeat("wait 1.2\ntap Achievement(Clone)\n", 4)) + "wait 3\n"
+                    + "wait 8\nlook\nlook GameManager/UnitManager/Achievement\n" + string.Concat(Enumerable.Repeat("wait 1.2\ntap Achievement(Clone)\nlook GameManager/UnitManager/Achievement\n", 4)) + "wait 3\n"
                     + "look\nlook GameManager/UnitManager\ntap AchievementFrame(Clone)\nwait 0.5\nlook\n");
                 Assert.Contains("BeginnerGuidance_Cat(Clone)", Game.Block(output, "Canvas(Clone)", 1));
                 string petted = Game.Block(output, "Biology", 1);
@@ -40,6 +40,7 @@ namespace Program.Tests
                 Assert.Contains("text=\"80/50\"", output);
                 Assert.Contains("CoverPanel(Clone)", Game.Block(output, "Canvas(Clone)", 2));
                 Assert.Contains("Achievement(Clone) animation=one_", output);
+                Assert.Contains("Achievement(Clone) animation=two_", output);
                 Assert.DoesNotContain("CoverPanel(Clone)", Game.Block(output, "Canvas(Clone)", 3));
                 Assert.Contains("CatIdle(Clone)", Game.Block(output, "UnitManager", 1));
                 Assert.Contains("AccomplishmentPanel(Clone)", Game.Block(output, "Canvas(Clone)", 4));
@@ -170,7 +171,18 @@ namespace Program.Tests
                 Assert.Contains("Role(Clone) animation=xia_gay", Game.Block(output, "GameManager", 1));
                 Assert.Contains("Role(Clone) animation=xia_read", Game.Block(output, "GameManager", 2));
                 Assert.Contains("Role(Clone) animation=xia_gay", Game.Block(output, "GameManager", 3));
+
+                game.Prefs("PhysicalPower", 20f, "FTC", "");
+                Assert.Contains("Role(Clone) animation=xia_tou", game.Play(Game.Start + "wait 10\nlook GameManager\n"));
             }
+        }
+
+        [Fact]
+        public void ATouchOfAnObjectNoUnitHoldsIsIgnored()
+        {
+            var units = new RoomUnit.UnitManager(null);
+            units.MouseDown("Glass(Clone)");
+            units.MouseUp("Glass(Clone)");
         }
     
         [Fact]
