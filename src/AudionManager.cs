@@ -220,6 +220,7 @@ public class AudioManager : UnitySingleton<AudioManager>
         {
             _roomBgmLoopCount = 0;
             AudioItem item = new AudioItem{length = clip.length};
+            StopCoroutine("RoomBgmCalculate");
             StartCoroutine("RoomBgmCalculate",item);
         }
         else

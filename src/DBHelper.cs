@@ -56,7 +56,8 @@ public abstract class DBHelper
         }
         // bonesData is UnityDragonBonesData, so this calls the first overload, not itself.
         UnityArmatureComponent armatureCom = BuildDragonBone(bonesData, armatureName, gameObject,isUGUI);
-        armatureCom.unityData = bonesData;
+        if (armatureCom != null)
+            armatureCom.unityData = bonesData;
         return armatureCom;
     }
 

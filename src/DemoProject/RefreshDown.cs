@@ -104,7 +104,7 @@ namespace DemoProject
                             }
                             extensionSpring.SetActive(true);
                             rectExtensionSpring.sizeDelta = new Vector2(1022, Content.anchoredPosition.y - distance);
-                            rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.position.x, (Content.anchoredPosition.y - distance) / 2);
+                            rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, (Content.anchoredPosition.y - distance) / 2);
                         }
                         else
                         {

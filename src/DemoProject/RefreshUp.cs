@@ -95,7 +95,7 @@ namespace DemoProject
                     //extensionSpring的anchoredPosition.y - Content的anchoredPosition.y
                     //extensionSpring是Content的兄弟节点，需减去Content的anchoredPosition.y，
                     //rect不存在全局坐标，改变图片的位置只需要改变anchoredPosition， 而position需要遍历parent运算角度
-                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.position.x, Content.anchoredPosition.y / 2);
+                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, Content.anchoredPosition.y / 2);
                 }
                 else
                 {
