@@ -252,6 +252,11 @@ namespace DemoProject
                 {
                     chooses.SetContent(i, evtStr[i], string.Empty);
                 }
+                // Only the buttons with an option stay shown.
+                for (int i = 0; i < chooses.transform.childCount; i++)
+                {
+                    chooses.transform.GetChild(i).gameObject.SetActive(i < evtStr.Length);
+                }
                 chooses.IsActive = true;
             }
             else
@@ -261,6 +266,10 @@ namespace DemoProject
                 for (int i = 0; i < evtStr.Length; i++)
                 {
                     chooses.SetContent(i, evtStr[i], string.Empty);
+                }
+                for (int i = 0; i < chooses.transform.childCount; i++)
+                {
+                    chooses.transform.GetChild(i).gameObject.SetActive(i < evtStr.Length);
                 }
                 chooses.IsActive = true;
             }

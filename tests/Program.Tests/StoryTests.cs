@@ -46,6 +46,7 @@ namespace Program.Tests
                 Assert.DoesNotContain("letter(Clone)", choice);
                 Assert.Contains("text=\"是朋友寄来的，要回信吗？\"", choice);
                 Assert.Contains("Text text=\"离开\"", choice);
+                Assert.DoesNotContain("Choose3", choice);
                 Assert.DoesNotContain("StoryWindow(Clone)", Game.Block(output, "Canvas(Clone)"));
                 Assert.Contains("text=\"50/52\"", output);
                 Assert.Contains("AudioManager sound=BGM(playing)", output);
