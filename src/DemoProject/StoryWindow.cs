@@ -344,6 +344,7 @@ namespace DemoProject
                 Diolog.IsNextRaycastTarget = true;
 
                 _sentenceIndex++;
+                CheckPlotComplete();
 
                 NextSentence();
             });
@@ -362,13 +363,15 @@ namespace DemoProject
                 if (_time > _intervalTime)
                 {
                     // An empty _sentence marks the start of a sentence, so begin events run once
-                    // before its first character.
+                    // before its first character. A sentence without content ends at once, as
+                    // Quick ends it.
                     if (string.IsNullOrEmpty(_sentence))
                     {
                         ParseStoryEvt(_storyFormats[_sentenceIndex].beginEvts);
                         _sentence = _storyFormats[_sentenceIndex].content;
                         if (string.IsNullOrEmpty(_sentence))
                         {
+                            QuickSentence();
                             return;
                         }
                         // 设置字体颜色
@@ -488,10 +491,18 @@ namespace DemoProject
         public void ClosePaper()
         {
             // Finishes the letter sentence, then runs RoleAction for the next one with the index
-            // already advanced.
+            // already advanced. After a last letter, Next ends the story.
             ParseStoryEvt(_storyFormats[_sentenceIndex].finishEvts);
             _sentenceIndex++;
-            RoleAction();
+            CheckPlotComplete();
+            if (!_isComplete)
+            {
+                RoleAction();
+            }
+            else
+            {
+                Diolog.IsNextRaycastTarget = true;
+            }
             var obj = storyObjs["letter"].obj as GameObject;
             obj.GetComponent<StoryLetter>().Regression();
         }
