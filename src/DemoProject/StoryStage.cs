@@ -108,13 +108,13 @@ namespace DemoProject
                         _window.Diolog.PlayDiologBox = 5;
                         _isAddAlpha = true;
                     }
+                    // Slot 0 always holds the icon to show next. Swapping after assigning keeps
+                    // play and pause alternating.
+                    _activeImage.sprite = _activeSprite[0];
+                    var a = _activeSprite[0];
+                    _activeSprite[0] = _activeSprite[1];
+                    _activeSprite[1] = a;
                 }
-                // Slot 0 always holds the icon to show next. Swapping after assigning keeps play
-                // and pause alternating.
-                _activeImage.sprite = _activeSprite[0];
-                var a = _activeSprite[0];
-                _activeSprite[0] = _activeSprite[1];
-                _activeSprite[1] = a;
                 _activeButton.transform.localScale -= new Vector3(0.5f, 0.5f, 0.5f);
             };
             IsActive = false;
@@ -160,6 +160,7 @@ namespace DemoProject
                 else
                 {
                     _window.Diolog.PlayDiologBox = 3;
+                    _isCGAddAlpha = false;
                     _isAddAlpha = true;
                     for (int i = 0; i < _stageInRoles.Count; i++)
                     {
@@ -213,8 +214,8 @@ namespace DemoProject
         public void Update()
         {
             // Fade out: after each 0.04 s, alpha drops 0.2, so from 1 it reaches 0 in about five
-            // steps. Fade in has no timer and gains 0.2 per frame. Both read _stageInRoles[0], so
-            // the list must be non-empty while either flag is set.
+            // steps. Fade in has no timer and gains 0.2 per frame. Both start from _stageInRoles[0],
+            // or with no role on the stage from the last colour, so the fade still ends.
             if (_isLessenAlpha)
             {
                 // While this is set, frame event "4" runs queued role events instead of advancing
@@ -223,7 +224,7 @@ namespace DemoProject
                 _timer += Time.deltaTime;
                 if (_timer > 0.04f)
                 {
-                    _color = _stageInRoles[0].m.color;
+                    if (_stageInRoles.Count > 0) { _color = _stageInRoles[0].m.color; }
                     _color.a -= 0.2f;
                     _stageInRoles.ForEach(role =>
                     {
@@ -243,7 +244,7 @@ namespace DemoProject
             }
             else if (_isAddAlpha)
             {
-                _color = _stageInRoles[0].m.color;
+                if (_stageInRoles.Count > 0) { _color = _stageInRoles[0].m.color; }
                 _color.a += 0.2f;
                 _stageInRoles.ForEach(role =>
                 {
