@@ -95,7 +95,7 @@ namespace DemoProject
             else if (Value == 2) { FigureImage.sprite = figures[16]; }
             else { FigureImage.sprite = figures[Value - 1]; }
             Anim_Images[Value - 1].sprite = figures[17];
-            // record is zero-based, so Value 7 stores 6. The switch in EndStage has no case for 6.
+            // record is zero-based, so Value 7 stores 6, which EndStage names like 1 (汤朱莉).
             record = Value - 1;
             // Reset to 38 on every call, because cases 2 and 7 drop it to 33 for their longer
             // title.
@@ -198,7 +198,7 @@ namespace DemoProject
         }
         /// <summary>
         /// StoryWindow is opened before "StoryMurderer" is sent with the chosen name. A record
-        /// outside 0 to 5 sends an empty string.
+        /// outside 0 to 6 sends an empty string.
         /// </summary>
         public void EndStage()
         {
@@ -213,6 +213,7 @@ namespace DemoProject
                     name = "魏淑芬";
                     break;
                 case 1:
+                case 6:
                     name = "汤朱莉";
                     break;
                 case 2:
@@ -233,7 +234,7 @@ namespace DemoProject
             // The lookup uses the "(Clone)" suffix that Unity adds to objects instantiated from
             // the Riddle resource in Display. Renaming the resource changes the name this must
             // match.
-            GameObject.Find("Riddle(Clone)").SetActive(false);
+            Destroy(GameObject.Find("Riddle(Clone)"));
         }
         /// <summary>
         /// Runs on every show. It spawns a new Riddle, builds a fresh StageManager, and asks for
