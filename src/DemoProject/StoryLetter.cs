@@ -31,8 +31,8 @@ namespace DemoProject
 
         public void Regression()
         {
-            // (1,1) scrolls to the top-left, the start of the text.
-            _scrollRect.normalizedPosition = Vector2.one;
+            // (0,1) scrolls to the top-left, the start of the text.
+            _scrollRect.normalizedPosition = new Vector2(0, 1);
         }
     }
 }
