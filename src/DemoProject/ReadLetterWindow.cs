@@ -275,10 +275,10 @@ namespace DemoProject
                 if (fingerSegmentX > 0)
                 {
                     Debug.Log("right");
-                    // A right swipe steps back one page. At page 2 or below it moves instead to
-                    // the last page of the previous file. If that file does not load, fileNumber
-                    // and contents revert and nothing is saved.
-                    if (_pageNnumber > 2)
+                    // A right swipe steps back one page. At page 0 it moves instead to the last
+                    // page of the previous file. If that file does not load, fileNumber and
+                    // contents revert and nothing is saved.
+                    if (_pageNnumber > 0)
                     {
                         _pageNnumber--;
                     }
@@ -362,6 +362,9 @@ namespace DemoProject
         /// </summary>
         public void Close()
         {
+            // The release on the close button is not seen by Update once the window is hidden, so
+            // the touch ends here; else the next opening reads the finger's new place as a swipe.
+            fingerTouchState = FINGER_STATE_NULL;
             CloseUIForm();
             DispatchEvent(true);
             // Only one reading achievement is added per close, chosen by the saved page total:
@@ -395,13 +398,15 @@ namespace DemoProject
             }
             else
             {
-                // The season comes from the furthest page read, so that page's file is loaded when
-                // it differs from the current one.
-                if (fileNumber != _historyLargest_fileNumber) { contents = FileHandler.OnReadResExcel("web_content" + _historyLargest_fileNumber.ToString()); }
+                // The season comes from the furthest page read, so that page's file is loaded, into
+                // a list of its own, when it differs from the current one. A furthest file of 0
+                // means nothing was turned yet, so the current file's first page stands for it.
+                List<ExcelConfig> furthest = contents;
+                if (fileNumber != _historyLargest_fileNumber && _historyLargest_fileNumber != 0) { furthest = FileHandler.OnReadResExcel("web_content" + _historyLargest_fileNumber.ToString()); }
                 // timer needs at least one '-'. Its second field must be a two-digit month from
                 // "01" to "12"; for example "05" gives season 1. Any other text leaves season at
                 // 0.
-                string time = contents[_historyLargest_pageNnumber].timer.Split('-')[1];
+                string time = furthest[_historyLargest_pageNnumber].timer.Split('-')[1];
                 int season = 0;
                 switch (time)
                 {
@@ -429,7 +434,7 @@ namespace DemoProject
                 //保存季节
                 PlayerPrefs.SetInt("Season", season);
                 //保存年月
-                PlayerPrefs.SetString("Year", contents[_historyLargest_pageNnumber].timer.Split('-')[0]);
+                PlayerPrefs.SetString("Year", furthest[_historyLargest_pageNnumber].timer.Split('-')[0]);
                 PlayerPrefs.SetString("Month", time);
                 //发送季节
                 Singleton<EventManager>.Instance.DispatchEvent("season", new UnitEventClass<int>().SetValue(season));

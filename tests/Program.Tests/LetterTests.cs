@@ -47,7 +47,8 @@ namespace Program.Tests
             using (var game = new Game())
             {
                 game.SkipTutorials();
-                string output = game.Play(OpenLetters + Pages(5) + "look\n" + Pages(1) + "look\n" + "drag 300 0\nwait 0.8\nlook\n"
+                string output = game.Play(OpenLetters + "click ReadLetterWindow(Clone)/Close\nwait 0.5\ntap Workbench(Clone)\nwait 0.5\n"
+                    + Pages(5) + "look\n" + Pages(1) + "look\n" + "drag 300 0\nwait 0.8\nlook\n"
                     + "drag -300 0\nwait 0.8\n" + Pages(5) + "look\n" + Pages(1) + "look\n"
                     + "click ReadLetterWindow(Clone)/Close\nwait 0.5\nlook\n");
                 Assert.Contains("Time text=\"2008-07-05\"", Game.Block(output, "Canvas(Clone)", 1));
@@ -63,8 +64,14 @@ namespace Program.Tests
                 Assert.Contains("BeginnerGuidance_Plot(Clone)", Game.Block(output, "Canvas(Clone)", 6));
                 Assert.Equal("1", game.Pref("SetPlotSlotObjects"));
 
-                string again = game.Play(OpenLetters + Pages(1) + "look\nclick ReadLetterWindow(Clone)/Close\nwait 0.5\nlook GameManager\n");
+                string back = string.Concat(Enumerable.Repeat("drag 300 0\nwait 0.8\n", 5));
+                string again = game.Play(OpenLetters + Pages(1) + "look\n" + back + "look ReadLetterWindow(Clone)\n"
+                    + "drag 300 0\nwait 0.8\nclick ReadLetterWindow(Clone)/Close\nwait 0.5\ntap Workbench(Clone)\nwait 0.5\nlook ReadLetterWindow(Clone)\n"
+                    + "drag 300 0\nwait 0.8\nlook ReadLetterWindow(Clone)\nclick ReadLetterWindow(Clone)/Close\nwait 0.5\nlook GameManager\n");
                 Assert.Contains("全部信件", again);
+                Assert.Contains("Time text=\"2008-09-01\"", Game.Block(again, "ReadLetterWindow(Clone)", 2));
+                Assert.Contains("Time text=\"2008-07-05\"", Game.Block(again, "ReadLetterWindow(Clone)", 3));
+                Assert.Contains("Time text=\"2008-06-20\"", Game.Block(again, "ReadLetterWindow(Clone)", 4));
                 Assert.Contains("First sprite=日历0\n", again);
                 Assert.Contains("Second sprite=日历3\n", again);
                 Assert.Equal("0", game.Pref("Season"));
