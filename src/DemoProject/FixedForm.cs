@@ -283,13 +283,14 @@ namespace DemoProject
                     }
                     SendMessage("hint", "HINT", "体力不足,是否使用道具。");
 
-                    // The share prompt appears only while today's bonus is unclaimed. The
-                    // 20-second countdown starts only when idle, so repeated empty turns do not
-                    // extend it.
+                    // The share prompt appears only while today's bonus is unclaimed, with the
+                    // button the countdown hid. The 20-second countdown starts only when idle, so
+                    // repeated empty turns do not extend it.
                     if (dailyShare == "0")
                     {
                         dailyShareObj.SetActive(true);
                         dailyDB.gameObject.SetActive(true);
+                        imageee.SetActive(true);
                         dailyDB.animation.Play("start", 1);
                         if (dailyShareTime == 0)
                         {
@@ -484,13 +485,14 @@ namespace DemoProject
                 if (doubleReplyBool)
                 {
                     // With doubled refill, stamina rises 2 per minute while the result stays below
-                    // the maximum, and is otherwise set to the maximum.
+                    // the maximum, and is otherwise set to the maximum; bonus stamina above it is
+                    // kept.
                     if (_parameter[1] + minutes * 2 < parameterAtPresentMAX[1])
                     {
                         _parameter[1] = _parameter[1] + minutes * 2;
                         Singleton<EventManager>.Instance.DispatchEvent("roleToOut", null);
                     }
-                    else
+                    else if (_parameter[1] < parameterAtPresentMAX[1])
                     {
                         _parameter[1] = parameterAtPresentMAX[1];
                     }
@@ -555,13 +557,14 @@ namespace DemoProject
                 dailyShare = "0";
             }
             // At startup, the prompt shows only when stamina is exactly 0 and today's bonus is
-            // unclaimed.
+            // unclaimed, with its 20-second countdown.
             if (_parameter[1] == 0 && dailyShare == "0")
             {
                 dailyShareObj.SetActive(true);
                 dailyDB.gameObject.SetActive(true);
                 dailyDB.animation.Play("start", 1);
                 isDailyShare = true;
+                dailyShareTime = 20;
             }
 
             // Pressing plays the touch animation. Releasing shares and restarts the 20-second
@@ -766,11 +769,11 @@ namespace DemoProject
                 return;
             }
 
-            // A step happens only when the span from GameTimer.Timer has a Minutes component of
-            // exactly 1. last_time is then reset so the next step counts from now.
+            // A step happens once the span from GameTimer.Timer reaches a minute, however long
+            // the gap between frames. last_time is then reset so the next step counts from now.
             TimeSpan ts1 = GameTimer.Timer(ts, last_time);
 
-            if (ts1.Minutes != 1)
+            if (ts1.TotalMinutes < 1)
             {
                 return;
             }
@@ -918,9 +921,8 @@ namespace DemoProject
                     parameterAtPresentMAX[2] = parameterAtPresentMAX[2] + 1;
                 }
             }
-            // The stamina maximum grows by 2 each call, for example 50 to 52. No ceiling is
-            // applied here.
-            parameterAtPresentMAX[1] = parameterAtPresentMAX[1] + 2;
+            // The stamina maximum grows by 2 each call, for example 50 to 52, up to the 200 cap.
+            parameterAtPresentMAX[1] = Math.Min(parameterAtPresentMAX[1] + 2, parameterMAX[1]);
             PlayerPrefs.SetFloat(parameterMaxNAME[1] + "", parameterAtPresentMAX[1]);
             Flush();
             PlayerPrefs.SetFloat(parameterNAME[2] + "", _parameter[2]);

@@ -100,6 +100,8 @@ namespace Program.Tests
             using (var game = new Game())
             {
                 game.SkipTutorials();
+                game.Prefs("PhysicalPower", 10f);
+                Assert.Contains("text=\"50/50\"", game.Play(Game.Start + "wait 1\nlook FixedForm(Clone)\n", "", 1000000));
                 game.Prefs("PhysicalPower", 40f);
                 QuitMinutesAgo(game, 7.5);
                 Assert.Contains("text=\"47/50\"", game.Play(Game.Start + "look FixedForm(Clone)\n"));
@@ -114,6 +116,10 @@ namespace Program.Tests
                 Assert.Contains("CatWork(Clone) animation=looksix", output);
                 Assert.Contains("text=\"16/50\"", output);
                 Assert.Equal("0", game.Pref("NumberOfTotalPages"));
+
+                game.Prefs("PhysicalPower", 80f, "DOUBLEREPLYBOOL", "0");
+                QuitMinutesAgo(game, 3);
+                Assert.Contains("text=\"80/50\"", game.Play(Game.Start + "look FixedForm(Clone)\n"));
             }
         }
 
@@ -123,6 +129,11 @@ namespace Program.Tests
             using (var game = new Game())
             {
                 game.SkipTutorials();
+                game.Prefs("PhysicalPower", 0f);
+                string prompts = game.Play(Game.Start + "look FixedForm(Clone)/DailyShare\ntap Workbench(Clone)\nwait 21\n" + Pages(1) + "look FixedForm(Clone)/DailyShare\n");
+                Assert.Contains("Press sprite=分享", Game.Block(prompts, "DailyShare", 1));
+                Assert.Contains("Press sprite=分享", Game.Block(prompts, "DailyShare", 2));
+
                 game.Prefs("PhysicalPower", 1f);
                 string output = game.Play(OpenLetters + Pages(1) + "look GameManager\n" + Pages(1) + "look\n"
                     + "press Press\nrelease Press\nwait 0.2\nlook\nlook GameManager\n"
