@@ -120,6 +120,7 @@ namespace Program.Tests
                 game.Prefs("PhysicalPower", 80f, "DOUBLEREPLYBOOL", "0");
                 QuitMinutesAgo(game, 3);
                 Assert.Contains("text=\"80/50\"", game.Play(Game.Start + "look FixedForm(Clone)\n"));
+                Assert.Equal("1", game.Pref("DOUBLEREPLYBOOL"));
             }
         }
 
