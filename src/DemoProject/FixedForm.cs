@@ -498,7 +498,11 @@ namespace DemoProject
                     }
                     // The role stays home at the maximum, so doubled refill ends, as the per-minute
                     // refill ends it.
-                    if (_parameter[1] >= parameterAtPresentMAX[1]) { doubleReplyBool = false; PlayerPrefs.SetString("DOUBLEREPLYBOOL", "1"); }
+                    if (_parameter[1] >= parameterAtPresentMAX[1])
+                    {
+                        doubleReplyBool = false;
+                        PlayerPrefs.SetString("DOUBLEREPLYBOOL", "1");
+                    }
                 }
                 else
                 {
