@@ -16,7 +16,7 @@ public class AchievementData : BaseData
 {
 
     /// <summary>
-    /// Add only appends a name that IsExist reports as not yet stored.
+    /// Add only appends a name that CanAdd reports as not yet stored.
     /// </summary>
     public List<AchievementInfo> achievements = new List<AchievementInfo>();
 }

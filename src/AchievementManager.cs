@@ -39,7 +39,7 @@ public class AchievementHelper
     /// </summary>
     public static bool Add(string name,AchievementStage achievementStage = AchievementStage.Achieve)
     {
-        if (!IsExist(name))
+        if (!CanAdd(name))
         {
             return false;
         }
@@ -52,7 +52,7 @@ public class AchievementHelper
     /// Returns true when the name is not yet recorded, and false when it is or when no data was
     /// loaded.
     /// </summary>
-    public static bool IsExist(string name)
+    public static bool CanAdd(string name)
     {
         if (achievementData == null || achievementData.achievements == null)
             return false;

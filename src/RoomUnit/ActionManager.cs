@@ -100,7 +100,7 @@ namespace RoomUnit
             });
             Singleton<EventManager>.Instance.AddEventListener("DoorUnit", (name, obj) =>
             {
-                if (roleUnit.IsHide)
+                if (roleUnit.IsShown)
                 {
                     roleUnit.HideUnit();
                     SwitchWork();
@@ -109,7 +109,7 @@ namespace RoomUnit
                 {
                     roleUnit.ShowUnit();
                 }
-                _gameManager.UnitManager.GetUnitComponents<WorkbenchUnit>().unitEvent.SetValue(roleUnit.IsHide);
+                _gameManager.UnitManager.GetUnitComponents<WorkbenchUnit>().unitEvent.SetValue(roleUnit.IsShown);
             });
             Singleton<EventManager>.Instance.AddEventListener("coquetryClose", (name, obj) =>
             {
@@ -192,11 +192,11 @@ namespace RoomUnit
 
         void SwitchIdle()
         {
-            if (catWork.IsHide)
+            if (catWork.IsShown)
             {
                 catWork.HideUnit();
             }
-            if (catCoquetry.IsHide)
+            if (catCoquetry.IsShown)
             {
                 catCoquetry.HideUnit();
             }

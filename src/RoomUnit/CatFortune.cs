@@ -20,7 +20,7 @@ namespace RoomUnit
         private List<AwardCoin> coinList = new List<AwardCoin>();
         private TimeSpan timeSpan;
         private PlayerData playerData;
-        public bool IsHide { get { return this.gameObject.activeSelf; } }
+        public bool IsShown { get { return this.gameObject.activeSelf; } }
         public override void Init(UnitManager manager)
         {
             base.Init(manager);

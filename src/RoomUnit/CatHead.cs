@@ -12,7 +12,7 @@ namespace RoomUnit
         /// 控制播放速率
         /// </summary>
         private DragonBones.AnimationState animationState;
-        public bool IsHide { get { return gameObject.activeSelf; } }
+        public bool IsShown { get { return gameObject.activeSelf; } }
         public override void Init(UnitManager manager)
         {
             base.Init(manager);

@@ -4,7 +4,7 @@ namespace RoomUnit {
 	/// </summary>
 	public interface IUnitHandler {
 
-		bool IsHide { get; }
+		bool IsShown { get; }
 
 		void ShowUnit();
 

@@ -44,12 +44,12 @@ namespace RoomUnit
             playerData = GameData.Data;
             if (playerData.unlockJay)
             {
-                LockChannel("磁带周杰伦");
+                UnlockChannel("磁带周杰伦");
             }
             //判断玩家是否解锁迈克杰克逊磁带
             if (playerData.unlockMichaelJackson)
             {
-                LockChannel("磁带迈克杰克逊");
+                UnlockChannel("磁带迈克杰克逊");
             }
 
             radioAction = new UnitEventClass<bool>();
@@ -59,7 +59,7 @@ namespace RoomUnit
         /// 解锁渠道
         /// </summary>
         /// <param name="name"></param>
-        public void LockChannel(string name)
+        public void UnlockChannel(string name)
         {
             switch (name)
             {

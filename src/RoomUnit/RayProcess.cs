@@ -14,7 +14,7 @@ namespace RoomUnit {
         /// 请求射线处理，返回GameObject的名称
         /// </summary>
         public virtual string ProcessRequest(RayRequest request) {
-            string objName = request.IsCheckLayerMask(layerMask);
+            string objName = request.GetHitName(layerMask);
             // Chain of responsibility: the first layer whose mask gets a hit supplies the name;
             // null once every link has missed.
             return !string.IsNullOrEmpty(objName) ? objName : (nextRayProcess == null ? null : nextRayProcess.ProcessRequest(request));

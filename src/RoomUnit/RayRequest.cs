@@ -11,7 +11,7 @@ namespace RoomUnit
         private RaycastHit2D hit;
 
         /// <summary>
-        /// Must run before IsCheckLayerMask, which tests the position stored here.
+        /// Must run before GetHitName, which tests the position stored here.
         /// </summary>
         public void RayStart()
         {    
@@ -22,7 +22,7 @@ namespace RoomUnit
         /// 获取点击图层
         /// </summary>
         /// <returns></returns>
-        public string IsCheckLayerMask(LayerMask layerMask)
+        public string GetHitName(LayerMask layerMask)
         {
             //筛选图层，只有被玩家点击的桌子和柜子显示UI
             hit = Physics2D.Raycast(rayPos, Vector2.zero, 1.0f, layerMask);

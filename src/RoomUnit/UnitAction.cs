@@ -10,7 +10,7 @@ namespace RoomUnit {
 		/// <summary>
 		/// 是否显示
 		/// </summary>
-		public bool IsHide {
+		public bool IsShown {
 			get {
 				return gameObject.activeSelf;
 			}

@@ -52,7 +52,7 @@ namespace RoomUnit {
 
 			Singleton<EventManager>.Instance.AddEventListener(UnitEventName.ADD_REDIO_SOURCE, (name, obj) => {
 				// 收音机
-				GetUnitComponents<RadioUnit>().LockChannel(((UnitEventClass<string>)obj).Value);
+				GetUnitComponents<RadioUnit>().UnlockChannel(((UnitEventClass<string>)obj).Value);
 			});
 
 			// WorkbenchUnit.MouseUp dispatches this event, and the listener comes back to open the
