@@ -378,7 +378,7 @@ public class AudioManager : UnitySingleton<AudioManager>
                 bgm_audio.volume = lastVolume/2;
             }
             // 重新播放主页BGM
-            AudioItem audioItem = new AudioItem {length = clip.length,clipName = "BGM"};
+            AudioItem audioItem = new AudioItem {length = clip.length,clipName = AudioType.BGM};
             audioItem.action = () =>
             {
                 RePlayBgmAudio(audioItem.clipName,true);

@@ -154,7 +154,7 @@ public class FileHandler
                 c[i] = (char)32;
                 continue;
             }
-            else if ((int)c[i] > 65280 && (int)c[i] < 65375)
+            else if (c[i] > 65280 && c[i] < 65375)
             {
                 c[i] = (char)(c[i] - 65248);
             }

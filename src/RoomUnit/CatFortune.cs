@@ -40,7 +40,6 @@ namespace RoomUnit
         {
             if (!isSkr && armature != null)
             {
-                var now = DateTime.Now.Ticks; 
                 // Ready once the Minutes component of the GameTimer result reaches 30.
                 var timeDifference = GameTimer.Timer(timeSpan, lastTime);
                 if (timeDifference.Minutes >= 30)
@@ -54,7 +53,6 @@ namespace RoomUnit
         {
             if (!isSkr && armature != null)
             {
-                var now = DateTime.Now.Ticks;
                 var timeDifference = GameTimer.Timer(timeSpan, lastTime);
                 if (timeDifference.Minutes >= 30)
                 {
@@ -99,8 +97,7 @@ namespace RoomUnit
 
             while (coinCount > 0)
             {
-                AwardCoin award = null;
-                award = Instantiate(coin, transform.parent).GetComponent<AwardCoin>();
+                AwardCoin award = Instantiate(coin, transform.parent).GetComponent<AwardCoin>();
                 coinList.Add(award);
                 coinCount--;
                 //获取货币

@@ -40,13 +40,13 @@ namespace RoomUnit
 
         public void PlayAnimation(string name,int playTime = 1)
         {
-            var i = 0.3f;
+            var timeScale = 0.3f;
             if(animationState != null)
             {
-                i = animationState.timeScale;
+                timeScale = animationState.timeScale;
             }
             animationState = base.armature.animation.Play(name, playTime);
-            animationState.timeScale = i;
+            animationState.timeScale = timeScale;
         }
 
         public void ShowUnit()

@@ -49,7 +49,7 @@ namespace RoomUnit
         /// </summary>
         public void ShowProp(CollectionProp prop)
         {
-            int index = (int)(prop.nodeIndex - 1);
+            int index = prop.nodeIndex - 1;
 
             if (!rows[index, 0])
             {

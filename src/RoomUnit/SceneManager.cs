@@ -67,7 +67,7 @@ namespace RoomUnit
         {
             ResourceRequest request = Resources.LoadAsync(_config.ConfigInfo[_resourceIndex].path);
             yield return request;
-            GameObject obj = Instantiate((GameObject)request.asset, _parents[_configIndex], false);
+            Instantiate((GameObject)request.asset, _parents[_configIndex], false);
             yield return new WaitForSeconds(0.02f);
             _resourceIndex += 1;
             if (_resourceIndex < _resourceCount)
