@@ -31,7 +31,7 @@ namespace BRARILIO
 
         public GameObject panel;                        //=================>主聊天室界面
 
-        public GameObject _name;                        //Up
+        public GameObject pullDownHint;                 //Up
         public GameObject extensionSpring;
         private RectTransform rectExtensionSpring;
         public GameObject loading;
@@ -41,7 +41,7 @@ namespace BRARILIO
         private bool loadedBool = false;
         private float loadedTime = 1;
 
-        public GameObject _nameDown;                    //Down
+        public GameObject pullUpHint;                   //Down
         public GameObject extensionSpringDown;
         private RectTransform rectExtensionSpringDown;
         public GameObject loadingDown;
@@ -97,7 +97,7 @@ namespace BRARILIO
             rectContent = rectContent.transform as RectTransform;
             loading.SetActive(false);
             loaded.SetActive(false);
-            _name.SetActive(false);
+            pullDownHint.SetActive(false);
             extensionSpring.SetActive(false);
 
             rectExtensionSpringDown = extensionSpringDown.GetComponent<RectTransform>();
@@ -105,7 +105,7 @@ namespace BRARILIO
             rectContent = rectContent.transform as RectTransform;
             loadingDown.SetActive(false);
             loadedDown.SetActive(false);
-            _nameDown.SetActive(false);
+            pullUpHint.SetActive(false);
             extensionSpringDown.SetActive(false);
 
             // The board opens on panel. MessageBoard is shown only once a nickname exists.
@@ -148,8 +148,6 @@ namespace BRARILIO
                     if (instanceValue == 0)
                     {
                         ProtocolPkg pkg = new ProtocolPkg() { cmd = "update" };
-                        MsgPkg msgPkg = new MsgPkg();
-                        msgPkg.number[0] = 0;
                         UnitySingleton<Network>.Instance.SendPkg(ProtocolFlag.MESSAGEBOARD, pkg);
                     }
                     else
@@ -167,7 +165,7 @@ namespace BRARILIO
                 else
                 {
                     loaded.SetActive(false);
-                    _name.SetActive(false);
+                    pullDownHint.SetActive(false);
                     extensionSpring.SetActive(false);
                 }
             }
@@ -188,8 +186,6 @@ namespace BRARILIO
                     if (instanceValue == 0)
                     {
                         ProtocolPkg pkg = new ProtocolPkg() { cmd = "update" };
-                        MsgPkg msgPkg = new MsgPkg();
-                        msgPkg.number[0] = 0;
                         UnitySingleton<Network>.Instance.SendPkg(ProtocolFlag.MESSAGEBOARD, pkg);
                     }
                     else
@@ -208,7 +204,7 @@ namespace BRARILIO
                 else
                 {
                     loadedDown.SetActive(false);
-                    _nameDown.SetActive(false);
+                    pullUpHint.SetActive(false);
                     extensionSpringDown.SetActive(false);
                 }
             }
@@ -218,13 +214,13 @@ namespace BRARILIO
             if (Input.GetMouseButtonDown(0))
             {
                 scrollRect.vertical = true;
-                if (!loading.activeInHierarchy && !loaded.activeInHierarchy && !_name.activeInHierarchy && !extensionSpring.activeInHierarchy)
+                if (!loading.activeInHierarchy && !loaded.activeInHierarchy && !pullDownHint.activeInHierarchy && !extensionSpring.activeInHierarchy)
                 {
-                    _name.SetActive(true);
+                    pullDownHint.SetActive(true);
                 }
-                if (!loadingDown.activeInHierarchy && !loadedDown.activeInHierarchy && !_nameDown.activeInHierarchy && !extensionSpringDown.activeInHierarchy)
+                if (!loadingDown.activeInHierarchy && !loadedDown.activeInHierarchy && !pullUpHint.activeInHierarchy && !extensionSpringDown.activeInHierarchy)
                 {
-                    _nameDown.SetActive(true);
+                    pullUpHint.SetActive(true);
                 }
             }
 
@@ -254,8 +250,6 @@ namespace BRARILIO
             if (instanceValue == 0)
             {
                 ProtocolPkg pkg = new ProtocolPkg() { cmd = "update" };
-                MsgPkg msgPkg = new MsgPkg();
-                msgPkg.number[0] = 0;
                 UnitySingleton<Network>.Instance.SendPkg(ProtocolFlag.MESSAGEBOARD, pkg);
                 _isSending = true;
             }
@@ -314,38 +308,38 @@ namespace BRARILIO
         //向上刷新调用（第一次手动刷新）
         void OnShuaxinUp()
         {
-            GameObject T = Instantiate(Information, Information.transform.position, Information.transform.rotation, Content.transform);
-            instanceValue = T.transform.GetSiblingIndex();
+            GameObject entry = Instantiate(Information, Information.transform.position, Information.transform.rotation, Content.transform);
+            instanceValue = entry.transform.GetSiblingIndex();
             GameObject textTo = Information.transform.Find("Text").gameObject;
             textTo.GetComponent<Text>().text = instanceValue.ToString();
             GameObject textName = Information.transform.Find("TextName").gameObject;
             textName.GetComponent<Text>().text = instanceValue.ToString();
             // Index 1 keeps whatever child sits at index 0 of Content ahead of every new entry.
-            T.transform.SetSiblingIndex(1);
+            entry.transform.SetSiblingIndex(1);
         }
         //向下刷新调用（第一次手动刷新）
         void OnShuaxinDown()
         {
-            GameObject T = Instantiate(Information, Information.transform.position, Information.transform.rotation, Content.transform);
-            instanceValue = T.transform.GetSiblingIndex();
+            GameObject entry = Instantiate(Information, Information.transform.position, Information.transform.rotation, Content.transform);
+            instanceValue = entry.transform.GetSiblingIndex();
             GameObject textTo = Information.transform.Find("Text").gameObject;
             textTo.GetComponent<Text>().text = instanceValue.ToString();
             GameObject textName = Information.transform.Find("TextName").gameObject;
             textName.GetComponent<Text>().text = instanceValue.ToString();
             // Instantiate appends the copy as the last child. Moving it to the last index minus
             // one keeps the previous last child at the end.
-            T.transform.SetSiblingIndex(instanceValue - 1);
+            entry.transform.SetSiblingIndex(instanceValue - 1);
         }
         /*=======================================================================*/
 
         /*=======================================================================*/
         //刷新滑动响应方法
-        void ScrollRectChange(Vector2 T)
+        void ScrollRectChange(Vector2 position)
         {
             //上方刷新
             if (rectContent.anchoredPosition.y > (-400))                    //下拉伸缩图片
             {
-                if (_name.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy)
+                if (pullDownHint.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy)
                 {
                     //extensionSpring的Content的ContentSizeFitter（高设置为Preferred Size）（宽设置为Unconstrained）图片Height设为1，拉伸即可改变Image图片的尺寸
                     if (!extensionSpring.activeInHierarchy)
@@ -392,7 +386,7 @@ namespace BRARILIO
                 {
                     if (rectContent.anchoredPosition.y - distance < 200)                    //下拉伸缩图片
                     {
-                        if (_nameDown.activeInHierarchy && !loadingDown.activeInHierarchy && !loadedDown.activeInHierarchy)
+                        if (pullUpHint.activeInHierarchy && !loadingDown.activeInHierarchy && !loadedDown.activeInHierarchy)
                         {                                                                                   //extensionSpring的Content的ContentSizeFitter（高设置为Preferred Size）（宽设置为Unconstrained）图片Height设为1，拉伸即可改变Image图片的尺寸
                             if (!extensionSpringDown.activeInHierarchy)
                             { extensionSpringDown.SetActive(true); }
@@ -524,18 +518,18 @@ namespace BRARILIO
         /// </summary>
         private void CreateMessagePage(string name, string msg, bool isFirst)
         {
-            GameObject T = Instantiate(Information, Information.transform.position, Information.transform.rotation, Content.transform);
-            T.transform.Find("TextName").GetComponent<Text>().text = name;
-            T.transform.Find("Text").GetComponent<Text>().text = msg;
-            instanceValue = T.transform.GetSiblingIndex();
+            GameObject entry = Instantiate(Information, Information.transform.position, Information.transform.rotation, Content.transform);
+            entry.transform.Find("TextName").GetComponent<Text>().text = name;
+            entry.transform.Find("Text").GetComponent<Text>().text = msg;
+            instanceValue = entry.transform.GetSiblingIndex();
             //向上
             if (isFirst)
             {
-                T.transform.SetSiblingIndex(1);
+                entry.transform.SetSiblingIndex(1);
             }
             else
             {
-                T.transform.SetSiblingIndex(instanceValue - 1);
+                entry.transform.SetSiblingIndex(instanceValue - 1);
             }
         }
 
@@ -586,13 +580,13 @@ namespace BRARILIO
             if (loaded.activeInHierarchy)
             {
                 loaded.SetActive(false);
-                _name.SetActive(false);
+                pullDownHint.SetActive(false);
                 extensionSpring.SetActive(false);
             }
             if (loadedDown.activeInHierarchy)
             {
                 loadedDown.SetActive(false);
-                _nameDown.SetActive(false);
+                pullUpHint.SetActive(false);
                 extensionSpringDown.SetActive(false);
             }
         }
