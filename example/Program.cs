@@ -13,7 +13,7 @@ namespace GameHost
     public static class Program
     {
         const float Frame = 1f / 60f;
-        static readonly Vector2 Corner = new Vector2(0, 0);
+        static readonly Vector2 Corner = Vector2.zero;
         /// <summary>With --realtime: frames never run ahead of the clock, so a server's reply comes within the game's timeouts.</summary>
         static System.Diagnostics.Stopwatch clock;
         static int frame;
