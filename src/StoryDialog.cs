@@ -42,7 +42,7 @@ public class StoryDialog
     #endregion
 
     #region 属性
-    public int TestBox
+    public int DialogBoxState
     {
         get { return _dialogAnimation.GetInteger("state"); }
     }
