@@ -291,7 +291,7 @@ namespace DemoProject
             fingerSegmentY = 0f;    //Y坐标相差的模
             fingerTouchState = FINGER_STATE_NULL;
             // Seeds "0" for any name that was never saved, so later string checks and parses find
-            // a value. This must run before Test_1, which reads these keys.
+            // a value. This must run before FillShowcase_1, which reads these keys.
             for (int i = 0; i < _showcase_1_CommodityName.Length; i++)
             {
                 if (!PlayerPrefs.HasKey(_showcase_1_CommodityName[i]))
@@ -309,7 +309,7 @@ namespace DemoProject
             #endregion
 
             // Fills panel 1 for the starting shelf before the panels are shown.
-            Test_1();
+            FillShowcase_1();
 
             Buy.SetActive(false);
             Inquiry.SetActive(false);
@@ -339,7 +339,7 @@ namespace DemoProject
         /// count. It runs again when panel 1 reaches -1080, so the panel comes back showing the new
         /// shelf.
         /// </summary>
-        private void Test_1()
+        private void FillShowcase_1()
         {
             switch (_currentShelfCount)
             {
@@ -396,7 +396,7 @@ namespace DemoProject
         /// Fills panel 2's slots for the current shelf. It is called immediately on a left swipe
         /// and again when panel 2 reaches 1080.
         /// </summary>
-        private void Test_2()
+        private void FillShowcase_2()
         {
             switch (_currentShelfCount)
             {
@@ -509,7 +509,7 @@ namespace DemoProject
                 else
                 {
                     showcase_1_Bool_C = false;
-                    Test_1();
+                    FillShowcase_1();
                 }
                 rectShowcase_1.anchoredPosition = new Vector2(_showcaseValue_1, 0);
             }
@@ -543,7 +543,7 @@ namespace DemoProject
                 else
                 {
                     showcase_2_Bool_C = false;
-                    Test_2();
+                    FillShowcase_2();
                 }
                 rectShowcase_2.anchoredPosition = new Vector2(_showcaseValue_2, 0);
             }
@@ -634,7 +634,7 @@ namespace DemoProject
                             shelfTags[_currentShelfCount - 1].color = new Color(1, 1, 1, 1);
                             showcase_1_Bool_J = true;
                             showcase_2_Bool_C = true;
-                            Test_1();
+                            FillShowcase_1();
                         }
                     }
                     else
@@ -653,7 +653,7 @@ namespace DemoProject
                             shelfTags[_currentShelfCount - 1].color = new Color(1, 1, 1, 1);
                             showcase_1_Bool_C = true;
                             showcase_2_Bool_J = true;
-                            Test_2();
+                            FillShowcase_2();
                         }
                     }
                     // Cleared for Showcase; its animTrue sets it back.
@@ -717,7 +717,7 @@ namespace DemoProject
                             shelfTags[_currentShelfCount - 1].color = new Color(1, 1, 1, 1);
                             showcase_1_Bool_J = true;
                             showcase_2_Bool_C = true;
-                            Test_1();
+                            FillShowcase_1();
                         }
                     }
                     else
@@ -735,7 +735,7 @@ namespace DemoProject
                             shelfTags[_currentShelfCount - 1].color = new Color(1, 1, 1, 1);
                             showcase_1_Bool_C = true;
                             showcase_2_Bool_J = true;
-                            Test_2();
+                            FillShowcase_2();
                         }
                     }
                     Showcase.animBool = false;
@@ -799,25 +799,25 @@ namespace DemoProject
                     Inquiry.SetActive(true);
                     number = 1;
                     inquiryNumber.text = number.ToString();
-                    string descibre3 = string.Empty;
+                    string description = string.Empty;
                     // The stamina text is chosen by slot position, so it must stay aligned with
                     // _showcase_2_CommodityName.
                     switch (whichCommodity - 1)
                     {
                         case 0:
-                            descibre3 = "：体力+10";
+                            description = "：体力+10";
                             break;
                         case 1:
-                            descibre3 = "：体力+20";
+                            description = "：体力+20";
                             break;
                         case 2:
-                            descibre3 = "：体力+30";
+                            description = "：体力+30";
                             break;
                         case 3:
-                            descibre3 = "：体力+40";
+                            description = "：体力+40";
                             break;
                     }
-                    functionalDescriptionText.text = _showcase_2_CommodityName[whichCommodity - 1] + descibre3;
+                    functionalDescriptionText.text = _showcase_2_CommodityName[whichCommodity - 1] + description;
                     inquiryHintText.text = _showcase_2_CommodityName[whichCommodity - 1] + " 单件价格：" + _showcase_2[_showcase_2_CommodityName[whichCommodity - 1]];
                     break;
             }
@@ -888,8 +888,8 @@ namespace DemoProject
             switch (_currentShelfCount)
             {
                 case 2:
-                    float purchaseLimit = float.Parse(PlayerPrefs.GetString(_showcase_2_CommodityName[whichCommodity - 1]));
-                    if (purchaseLimit + number <= 99)
+                    float ownedCount = float.Parse(PlayerPrefs.GetString(_showcase_2_CommodityName[whichCommodity - 1]));
+                    if (ownedCount + number <= 99)
                     {
                         // Total price is unit price × quantity, e.g. 180 × 3 = 540.
                         SendMessage("GameStoreMoney_1", "GAME_STORE_MONEY_1", (float.Parse(_showcase_2[_showcase_2_CommodityName[whichCommodity - 1]]) * number).ToString());
