@@ -58,7 +58,6 @@ namespace DemoProject
                 rectTransform.sizeDelta = new Vector2(0.0f, -80.0f);
                 rectTransform.anchoredPosition = new Vector2(0.0f, -40.0f);
             }
-            var txtNumb = this.parentTransform.childCount;            
         }
         private void InitAchievementMap()
         {

@@ -160,7 +160,7 @@ namespace DemoProject
         /// <summary>
         /// 翻范范点击（超过持续体力恢复提示框 隐藏时间之后重新显示）
         /// </summary>
-        public GameObject imageee;
+        public GameObject dailyShareButton;
 
         /// <summary>
         /// 剧情满时显示的小人
@@ -221,8 +221,8 @@ namespace DemoProject
                 // Values must be a string array whose element 1 is a number, since float.Parse
                 // throws on anything else. The amount goes through IncreaseStrength, so it is
                 // capped at twice the stamina maximum.
-                string[] value_4 = p.Values as string[];
-                IncreaseStrength(float.Parse(value_4[1]));
+                string[] values = p.Values as string[];
+                IncreaseStrength(float.Parse(values[1]));
             });
 
             //翻页条件判断
@@ -290,7 +290,7 @@ namespace DemoProject
                     {
                         dailyShareObj.SetActive(true);
                         dailyDB.gameObject.SetActive(true);
-                        imageee.SetActive(true);
+                        dailyShareButton.SetActive(true);
                         dailyDB.animation.Play("start", 1);
                         if (dailyShareTime == 0)
                         {
@@ -303,14 +303,14 @@ namespace DemoProject
                 {
                     UnitySingleton<AudioManager>.Instance.PlayEffectAudio("信纸翻页");
                     isHintFirst = true;
-                    string[] value_3 = (string[])p.Values;
+                    string[] pageData = (string[])p.Values;
                     // Element 1 of the page data selects the case: "5" is not forwarded, and "0"
                     // is forwarded but costs no stamina.
-                    if (value_3[1] != "5")
+                    if (pageData[1] != "5")
                     {
-                        SendMessage("FlipConditions_4", "FLIP_CONDITIONS_4", value_3);
+                        SendMessage("FlipConditions_4", "FLIP_CONDITIONS_4", pageData);
                     }
-                    if (value_3[1] == "0")
+                    if (pageData[1] == "0")
                     {
                         return;
                     }
@@ -332,7 +332,7 @@ namespace DemoProject
                             SendMessage("GameStoreMoney", "GAME_STORE_MONEY", money.Balance.ToString());
                         }
                         // Stamina is saved before PlotConsume advances plot progress.
-                        PlayerPrefs.SetFloat(parameterNAME[1] + "", _parameter[1]);
+                        PlayerPrefs.SetFloat(parameterNAME[1], _parameter[1]);
                         PlotConsume();
                     }
                 }
@@ -369,12 +369,12 @@ namespace DemoProject
             //金币兑换
             ReceiveMessage("GameStoreMoney_1", delegate (KeyValuesUpdate p)
             {
-                // Withdraw only checks the balance and PayIn does the deduction. The reply "1"
+                // CanAfford only checks the balance and PayIn does the deduction. The reply "1"
                 // goes out before the balance drops, and the new balance follows.
                 string value = p.Values as string;
                 float moneyValue = float.Parse(value);
 
-                if (money.Withdraw(moneyValue))
+                if (money.CanAfford(moneyValue))
                 {
                     SendMessage("GameStoreMoney_2", "GAME_STORE_MONEY_2", "1");
                     money.PayIn(moneyValue);
@@ -523,7 +523,7 @@ namespace DemoProject
             }
             // The refilled value is saved and the bars refreshed. last_time restarts the
             // per-minute refill from now.
-            PlayerPrefs.SetFloat(parameterNAME[1] + "", _parameter[1]);
+            PlayerPrefs.SetFloat(parameterNAME[1], _parameter[1]);
             Flush();
             last_time = System.DateTime.Now.Ticks;
             #endregion
@@ -576,8 +576,8 @@ namespace DemoProject
 
             // Pressing plays the touch animation. Releasing shares and restarts the 20-second
             // countdown.
-            EventTriggerListener.Get(imageee).onDown = DailyShare;
-            EventTriggerListener.Get(imageee).onUp = DailyShare2;
+            EventTriggerListener.Get(dailyShareButton).onDown = DailyShare;
+            EventTriggerListener.Get(dailyShareButton).onUp = DailyShareRelease;
 
             //适配
             if (StartProject.iPhoneX)
@@ -598,7 +598,7 @@ namespace DemoProject
             if (dailyShareObj.activeSelf)
             {
                 // dailyShareTime counts down in seconds. At zero it hides the animation and
-                // imageee but leaves dailyShareObj active.
+                // dailyShareButton but leaves dailyShareObj active.
                 if (dailyShareTime > 0)
                 {
                     dailyShareTime -= UnityEngine.Time.deltaTime;
@@ -607,7 +607,7 @@ namespace DemoProject
                 {
 
                     dailyDB.gameObject.SetActive(false);
-                    imageee.gameObject.SetActive(false);
+                    dailyShareButton.gameObject.SetActive(false);
                     dailyShareTime = 0;
                 }
             }
@@ -631,28 +631,28 @@ namespace DemoProject
                     continue;
                 }
 
-                if (PlayerPrefs.HasKey(parameterNAME[i] + ""))
+                if (PlayerPrefs.HasKey(parameterNAME[i]))
                 {
-                    _parameter[i] = PlayerPrefs.GetFloat(parameterNAME[i] + "");
+                    _parameter[i] = PlayerPrefs.GetFloat(parameterNAME[i]);
                 }
                 else
                 {
-                    PlayerPrefs.SetFloat(parameterNAME[i] + "", parameterMIN[i]);
-                    _parameter[i] = PlayerPrefs.GetFloat(parameterNAME[i] + "");
+                    PlayerPrefs.SetFloat(parameterNAME[i], parameterMIN[i]);
+                    _parameter[i] = PlayerPrefs.GetFloat(parameterNAME[i]);
                 }
             }
 
             //向字典填充可提升属性最大值
             for (int i = 0; i < parameterMaxNAME.Length; i++)
             {
-                if (PlayerPrefs.HasKey(parameterMaxNAME[i] + ""))
+                if (PlayerPrefs.HasKey(parameterMaxNAME[i]))
                 {
-                    parameterAtPresentMAX[i] = PlayerPrefs.GetFloat(parameterMaxNAME[i] + "");
+                    parameterAtPresentMAX[i] = PlayerPrefs.GetFloat(parameterMaxNAME[i]);
                 }
                 else
                 {
-                    PlayerPrefs.SetFloat(parameterMaxNAME[i] + "", parameterMaxNameMIN[i]);
-                    parameterAtPresentMAX[i] = PlayerPrefs.GetFloat(parameterMaxNAME[i] + "");
+                    PlayerPrefs.SetFloat(parameterMaxNAME[i], parameterMaxNameMIN[i]);
+                    parameterAtPresentMAX[i] = PlayerPrefs.GetFloat(parameterMaxNAME[i]);
                 }
             }
 
@@ -761,7 +761,7 @@ namespace DemoProject
                 _parameter[1] = parameterAtPresentMAX[1] * 2;
             }
             Flush();
-            PlayerPrefs.SetFloat(parameterNAME[1] + "", _parameter[1]);
+            PlayerPrefs.SetFloat(parameterNAME[1], _parameter[1]);
         }
 
         /// <summary>
@@ -826,7 +826,7 @@ namespace DemoProject
                 {
                     _parameter[2] += 1;
                     Flush();
-                    PlayerPrefs.SetFloat(parameterNAME[2] + "", _parameter[2]);
+                    PlayerPrefs.SetFloat(parameterNAME[2], _parameter[2]);
                     // With plot max 10, the tenth page fills the bar and unlocks the first
                     // inactive slot, saving the new count. Unlocking the last slot also shows the
                     // runner.
@@ -930,10 +930,10 @@ namespace DemoProject
             }
             // The stamina maximum grows by 2 each call, for example 50 to 52, up to the 200 cap.
             parameterAtPresentMAX[1] = Math.Min(parameterAtPresentMAX[1] + 2, parameterMAX[1]);
-            PlayerPrefs.SetFloat(parameterMaxNAME[1] + "", parameterAtPresentMAX[1]);
+            PlayerPrefs.SetFloat(parameterMaxNAME[1], parameterAtPresentMAX[1]);
             Flush();
-            PlayerPrefs.SetFloat(parameterNAME[2] + "", _parameter[2]);
-            PlayerPrefs.SetFloat(parameterMaxNAME[2] + "", parameterAtPresentMAX[2]);
+            PlayerPrefs.SetFloat(parameterNAME[2], _parameter[2]);
+            PlayerPrefs.SetFloat(parameterMaxNAME[2], parameterAtPresentMAX[2]);
         }
 
         /// <summary>
@@ -946,7 +946,7 @@ namespace DemoProject
 
 
         /// <summary>
-        /// 商店
+        /// 舞台
         /// </summary>
         public void TextStage()
         {
@@ -962,7 +962,7 @@ namespace DemoProject
             dailyDB.animation.Play("touch", 1);
         }
 
-        public void DailyShare2(GameObject gameObject)
+        public void DailyShareRelease(GameObject gameObject)
         {
             // Release restarts the 20-second prompt countdown before sharing.
             dailyShareTime = 20;
@@ -988,7 +988,7 @@ namespace DemoProject
                 
             }
             Flush();
-            PlayerPrefs.SetFloat(parameterNAME[1] + "", _parameter[1]);
+            PlayerPrefs.SetFloat(parameterNAME[1], _parameter[1]);
         }
         #endregion
 

@@ -7,7 +7,7 @@ namespace DemoProject
     {
         void InitializeMoney();
 
-        bool Withdraw(float value);
+        bool CanAfford(float value);
 
         void PayIn(float value);
 

@@ -86,7 +86,7 @@ namespace DemoProject
         /// </summary>
         /// <param name="value">金钱</param>
         /// <returns>结果</returns>
-        public bool Withdraw(float value)
+        public bool CanAfford(float value)
         {
             // This only checks and deducts nothing, so callers pay with PayIn afterwards. A
             // balance equal to the value passes.
@@ -107,7 +107,7 @@ namespace DemoProject
         /// <param name="value">金钱</param>
         public void PayIn(float value)
         {
-            // This subtracts with no lower bound, so callers check with Withdraw first. The result
+            // This subtracts with no lower bound, so callers check with CanAfford first. The result
             // is saved and shown at once.
             _balance -= value;
             PlayerPrefs.SetFloat(Name, _balance);
