@@ -5,7 +5,7 @@ namespace DemoProject
 {
     public class BeginnerGuidancePanel_4 : BaseUIForm
     {
-        private int i;
+        private int tapCount;
         public GameObject _0;
         public GameObject _1;
         public GameObject _2;
@@ -39,10 +39,11 @@ namespace DemoProject
         }
         public void OpenPanel()
         {
-            // i counts taps. Tap 1 swaps _1 for _2. Tap 2 hides _0 and _2 and shows _3. Tap 3
-            // finishes. i is never reset, so later taps hit the default case and do nothing.
-            i++;
-            switch (i)
+            // tapCount counts taps. Tap 1 swaps _1 for _2. Tap 2 hides _0 and _2 and shows _3.
+            // Tap 3 finishes. tapCount is never reset, so later taps hit the default case and do
+            // nothing.
+            tapCount++;
+            switch (tapCount)
             {
                 case 1:
                     _1.SetActive(false);

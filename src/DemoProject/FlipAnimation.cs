@@ -22,8 +22,8 @@ namespace DemoProject
             // it becomes the animator's "anim" value; otherwise int.Parse throws.
             ReceiveMessage("FlipConditions_4", p =>
             {
-                string[] Int = p.Values as string[];
-                NextPage(int.Parse(Int[1]));
+                string[] values = p.Values as string[];
+                NextPage(int.Parse(values[1]));
             });
         }
 

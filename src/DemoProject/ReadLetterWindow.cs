@@ -97,10 +97,10 @@ namespace DemoProject
             PlayerPrefsReadLetter();
             ReceiveMessage("FlipConditions_2", p =>
              {
-                 string[] String = (string[])p.Values;
+                 string[] values = (string[])p.Values;
                  // Keeps element 1, the animation index, and swaps element 0 for the
                  // FlipConditions_4 key.
-                 strarray = new string[2] { "FLIP_CONDITIONS_4", String[1] };
+                 strarray = new string[2] { "FLIP_CONDITIONS_4", values[1] };
                  SendMessage("FlipConditions_4", "FLIP_CONDITIONS_4", strarray);
              });
             //继续播放
@@ -219,10 +219,10 @@ namespace DemoProject
             if( fingerTouchState == FINGER_STATE_TOUCH )
             {
                 //计算移动距离的平方
-                float curSlope = fingerSegmentX * fingerSegmentX + fingerSegmentY * fingerSegmentY;
+                float sqrDistance = fingerSegmentX * fingerSegmentX + fingerSegmentY * fingerSegmentY;
 
                 //若移动距离大于阈值；
-                if ( curSlope > (fingerActionSensitivity * fingerActionSensitivity))
+                if ( sqrDistance > (fingerActionSensitivity * fingerActionSensitivity))
                 {
                     // toAddFingerAction moves the state to FINGER_STATE_ADD, so one press triggers
                     // at most one swipe until the button is released.
@@ -295,8 +295,8 @@ namespace DemoProject
                 }
                 else
                 {
-                    // A left swipe only sends flip code "1". In this class the page index changes
-                    // only in the FlipConditions_5 handler.
+                    // A left swipe only sends flip code "1"; the page moves forward only in the
+                    // FlipConditions_5 handler.
                     Send("1");
                 }
             }
@@ -370,12 +370,12 @@ namespace DemoProject
             // Only one reading achievement is added per close, chosen by the saved page total:
             // 1000 or more gives the top tier, 500 to 999 the middle, and 100 to 499 the first.
             // Below 100 adds none.
-            int cha2 = PlayerPrefs.GetInt("NumberOfTotalPages");
-            if (cha2 >= 100)
+            int totalPages = PlayerPrefs.GetInt("NumberOfTotalPages");
+            if (totalPages >= 100)
             {
-                if (cha2 >= 500)
+                if (totalPages >= 500)
                 {
-                    if (cha2 >= 1000)
+                    if (totalPages >= 1000)
                     {
                         AchievementHelper.Add("谢谢你！忠实玩家！", AchievementStage.Achieve);
                     }

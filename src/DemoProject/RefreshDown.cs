@@ -9,7 +9,7 @@ namespace DemoProject
     /// </summary>
     public class RefreshDown : MonoBehaviour
     {
-        public GameObject _name;
+        public GameObject pullUpHint;
         public GameObject extensionSpring;
         private RectTransform rectExtensionSpring;
         public ScrollRect scrollRect;
@@ -30,7 +30,7 @@ namespace DemoProject
             Content = Content.transform as RectTransform;
             loading.SetActive(false);
             loaded.SetActive(false);
-            _name.SetActive(false);
+            pullUpHint.SetActive(false);
             extensionSpring.SetActive(false);
         }
 
@@ -62,7 +62,7 @@ namespace DemoProject
                 {
                     Debug.Log("阶段7");
                     loaded.SetActive(false);
-                    _name.SetActive(false);
+                    pullUpHint.SetActive(false);
                     extensionSpring.SetActive(false);
                 }
             }
@@ -70,14 +70,14 @@ namespace DemoProject
             // cannot start over another.
             if (Input.GetMouseButtonDown(0))
             {
-                if (!loading.activeInHierarchy && !loaded.activeInHierarchy && !_name.activeInHierarchy && !extensionSpring.activeInHierarchy)
+                if (!loading.activeInHierarchy && !loaded.activeInHierarchy && !pullUpHint.activeInHierarchy && !extensionSpring.activeInHierarchy)
                 {
-                    _name.SetActive(true);
+                    pullUpHint.SetActive(true);
                     Debug.Log("阶段1");
                 }
             }
         }
-        void ScrollRectChange(Vector2 T)
+        void ScrollRectChange(Vector2 position)
         {
             int distance;
 
@@ -94,7 +94,7 @@ namespace DemoProject
                     // allows 200.
                     if (Content.anchoredPosition.y - distance < 400)                    //下拉伸缩图片
                     {
-                        if (_name.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy)
+                        if (pullUpHint.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy)
                         {
                             //extensionSpring的Content的ContentSizeFitter（高设置为Preferred Size）（宽设置为Unconstrained）图片Height设为1，拉伸即可改变Image图片的尺寸
                             if (!extensionSpring.activeInHierarchy)

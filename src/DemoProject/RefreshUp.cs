@@ -9,7 +9,7 @@ namespace DemoProject
     /// </summary>
     public class RefreshUp : MonoBehaviour
     {
-        public GameObject _name;
+        public GameObject pullDownHint;
         public GameObject extensionSpring;
         private RectTransform rectExtensionSpring;
         public GameObject loading;
@@ -30,7 +30,7 @@ namespace DemoProject
             Content = Content.transform as RectTransform;
             loading.SetActive(false);
             loaded.SetActive(false);
-            _name.SetActive(false);
+            pullDownHint.SetActive(false);
             extensionSpring.SetActive(false);
         }
 
@@ -62,27 +62,27 @@ namespace DemoProject
                 {
                     Debug.Log("阶段7");
                     loaded.SetActive(false);
-                    _name.SetActive(false);
+                    pullDownHint.SetActive(false);
                     extensionSpring.SetActive(false);
                 }
             }
             // A press arms the hint only when the whole cycle is idle.
             if (Input.GetMouseButtonDown(0))
             {
-                if (!loading.activeInHierarchy && !loaded.activeInHierarchy && !_name.activeInHierarchy && !extensionSpring.activeInHierarchy)
+                if (!loading.activeInHierarchy && !loaded.activeInHierarchy && !pullDownHint.activeInHierarchy && !extensionSpring.activeInHierarchy)
                 {
-                    _name.SetActive(true);
+                    pullDownHint.SetActive(true);
                     Debug.Log("阶段1");
                 }
             }
         }
-        void ScrollRectChange(Vector2 T)
+        void ScrollRectChange(Vector2 position)
         {
             // Example: y = -120 stretches the spring to 120 and centres it at -60. At -400 or
             // below the pull arms loading instead.
             if (Content.anchoredPosition.y > (-400))                    //下拉伸缩图片
             {
-                if (_name.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy)
+                if (pullDownHint.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy)
                 {
                     //extensionSpring的Content的ContentSizeFitter（高设置为Preferred Size）（宽设置为Unconstrained）图片Height设为1，拉伸即可改变Image图片的尺寸
                     if (!extensionSpring.activeInHierarchy)
