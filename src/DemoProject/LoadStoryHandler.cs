@@ -22,32 +22,32 @@ namespace DemoProject
         {
             List<StoryFormat> storys = new List<StoryFormat>();
 
-            TextAsset a = (TextAsset)Resources.Load(@"Story/CSV/" + storyName);
+            TextAsset textAsset = (TextAsset)Resources.Load(@"Story/CSV/" + storyName);
             // The loop skips the last split element, so the file is expected to end with a
             // newline.
-            string[] ss = a.text.Split('\n');
+            string[] lines = textAsset.text.Split('\n');
 
-            for (int i = 0; i < ss.Length - 1; i++)
+            for (int i = 0; i < lines.Length - 1; i++)
             {
                 // Drops the carriage return of CRLF files. Every line needs at least seven fields
                 // or indexing throws.
-                string[] st = ss[i].Split('\r')[0].Split(',');
+                string[] fields = lines[i].Split('\r')[0].Split(',');
                 StoryFormat sf = new StoryFormat
                 {
-                    dir = st[0],
-                    name = st[1],
-                    fontColor = st[2],
-                    content = st[3],
-                    action = st[4]
+                    dir = fields[0],
+                    name = fields[1],
+                    fontColor = fields[2],
+                    content = fields[3],
+                    action = fields[4]
                 };
                 // Empty event columns leave the arrays null, not empty.
-                if (!string.IsNullOrEmpty(st[5]))
+                if (!string.IsNullOrEmpty(fields[5]))
                 {
-                    sf.beginEvts = st[5].Split('|');
+                    sf.beginEvts = fields[5].Split('|');
                 }
-                if (!string.IsNullOrEmpty(st[6]))
+                if (!string.IsNullOrEmpty(fields[6]))
                 {
-                    sf.finishEvts = st[6].Split('|');
+                    sf.finishEvts = fields[6].Split('|');
                 }
                 storys.Add(sf);
             }

@@ -38,7 +38,7 @@ namespace DemoProject
         //logo
         public Image logo;
         //姓名
-        public Image name;
+        public Image nameImage;
         //提示
         public GameObject hint;
 
@@ -103,30 +103,30 @@ namespace DemoProject
             switch (Value)
             {
                 case 1:
-                    name.sprite= figures[13];
+                    nameImage.sprite = figures[13];
                     introduce.text = "烂苹果剧团演员";
                     figureText.text = @"目击人之一，剧团原台柱，名声一直高过女主角；在《黑天鹅之死》迅速蹿红后，台柱的地位被受害人取而代之。剧中女主角最后演出的场所的酒保扮演者，角色戏份极少；与受害人台下关系不和，私下同事对其评价也褒贬不一；性格内向。案发时和受害人一起在舞台上，两人无任何肢体接触。"; break;
                 // Cases 2 and 7 show the same profile.
                 case 2:
                 case 7:
-                    name.sprite = figures[11];
+                    nameImage.sprite = figures[11];
                     introduce.fontSize = 33;
                     introduce.text = "烂苹果剧团台柱";
                     figureText.text = @"受害人，《黑天鹅之死》主演。剧本讲述美丽但贫寒的女主被卖到有钱人家做仆人，期间被老爷和少爷同时爱慕；女主人得知后将女主毁容，赶出家门。女主从此戴上黑面纱，不断爬高地位并报复这家人，但最后落得悲剧下场。汤朱莉有严重的失眠和神经衰弱；警方认定她系中毒致死，毒物为慢性神经毒药XXX碱，可通过皮肤摄入，对神经系统有损害，长期摄入会致死。案发时死者保持了剧中女主死亡动作，故本案以“黑天鹅之死”知名。"; break;
                 case 3:
-                    name.sprite = figures[14];
+                    nameImage.sprite = figures[14];
                     introduce.text = "烂苹果剧团演员";
                     figureText.text = @"报案人之一，剧团内演员，在《黑天鹅之死》中饰演有钱人家女主人一角。和受害人平日少有来往，性格随和，和剧团内同事经常打成一片，并没有因为受害人和李安娜不和而倾向任何一方。案发时在受害人旁边，两人有一场推搡戏。"; break;
                 case 4:
-                    name.sprite = figures[10];
+                    nameImage.sprite = figures[10];
                     introduce.text = "烂苹果剧团团长";
                     figureText.text = @"一手创办了剧团，因为《黑天鹅之死》蹿红大赚一笔，比较贪财，且胆小怕事。据传汤朱莉因《黑天鹅之死》女主角选角一事与团长有些私情，而团长家中有妻子儿子，因此一直受汤朱莉威胁。案发时在后台指挥事宜。"; break;
                 case 5:
-                    name.sprite = figures[15];
+                    nameImage.sprite = figures[15];
                     introduce.text = "演员助理";
                     figureText.text = @"汤朱莉个人助理，主要负责汤朱莉台前台后服装和化妆事宜。和汤朱莉同期入团，但境遇却相差甚远。据同事透露，刘崔西与负责道具的汤老姆曾经谈恋爱，但因为汤朱莉插足而分手。性格善良温和，同事们都为她愤愤不平，自己却从未表达对汤朱莉的不满。案发时人在化妆间整理汤朱莉衣物。"; break;
                 case 6:
-                    name.sprite = figures[12];
+                    nameImage.sprite = figures[12];
                     introduce.text = "剧团道具师";
                     figureText.text = @"性格直率，因为剧团人员有限，一直负责后台包含道具，角色舞台定位在内的大小杂务。曾和被害人及刘崔西都有过一段情史。在被害人名声大噪后两人分道扬镳。"; break;
             }
@@ -243,7 +243,7 @@ namespace DemoProject
         /// </summary>
         public override void Display()
         {
-            GameObject riddle = (GameObject)Instantiate(Resources.Load("Riddle"), transform.position, transform.rotation);
+            Instantiate(Resources.Load("Riddle"), transform.position, transform.rotation);
             //初始化舞台
             stageManager = new StageManager();
             stageManager.InitializeStage();

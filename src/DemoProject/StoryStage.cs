@@ -182,21 +182,20 @@ namespace DemoProject
         /// </summary>
         public void InitStage()
         {
-            // _bg is built from "出场" inside _borderObj, and _border from "黑图" inside _bgObj, so
-            // hiding _borderObj hides _bg's armature.
-            _borderObj = CreateStageBg("出场");
-            _bgObj = CreateStageBg("黑图");
-            _bg = DBHelper.BuildDragonBone("出场", "出场", _borderObj, true);
-            _border = DBHelper.BuildDragonBone("黑图", "黑图", _bgObj, true);
+            // _bg is built from "出场" inside _bgObj, and _border from "黑图" inside _borderObj.
+            _bgObj = CreateStageBg("出场");
+            _borderObj = CreateStageBg("黑图");
+            _bg = DBHelper.BuildDragonBone("出场", "出场", _bgObj, true);
+            _border = DBHelper.BuildDragonBone("黑图", "黑图", _borderObj, true);
             _bg.isAlterScale = true;
             _bg.sizeScale = new UnityEngine.Vector2(200, 200);
             _border.isAlterScale = true;
             _border.sizeScale = new UnityEngine.Vector2(200, 200);
-            _borderObj.SetActive(false);
+            _bgObj.SetActive(false);
             _bg.transform.localScale = _bg.UIScale;
             _border.transform.localScale = _border.UIScale;
-            _borderObj.transform.localPosition = new Vector3(0, 80, 0);
             _bgObj.transform.localPosition = new Vector3(0, 80, 0);
+            _borderObj.transform.localPosition = new Vector3(0, 80, 0);
             // Only _bg's frame events reach AnimationEvent.
             _bg.AddDBEventListener(EventObject.FRAME_EVENT, AnimationEvent);
         }
@@ -205,8 +204,8 @@ namespace DemoProject
         {
             GameObject bgChild = new GameObject(bgName);
             bgChild.transform.SetParent(_window.transform, false);
-            // Moves the object behind all other window children. _bgObj is created second, so it
-            // ends up first and is drawn behind _borderObj.
+            // Moves the object behind all other window children. _borderObj is created second, so
+            // it ends up first and is drawn behind _bgObj.
             bgChild.transform.SetAsFirstSibling();
             return bgChild;
         }
@@ -424,7 +423,7 @@ namespace DemoProject
         public void Finish()
         {
             // Only the first call reverses the intro. _isBackwards clears again only when
-            // PlayBgAnimation reactivates the border.
+            // PlayBgAnimation reactivates the intro.
             if (_isBackwards)
             {
                 return;
@@ -488,7 +487,7 @@ namespace DemoProject
                     break;
                 case "goin1":
                     // Forward, this starts the roles. Backwards, it ends the window and hides the
-                    // border.
+                    // intro.
                     if (!_isBackwards)
                     {
                         _window.RoleAction();
@@ -496,7 +495,7 @@ namespace DemoProject
                     else
                     {
                         _window.Finish();
-                        _borderObj.SetActive(false);
+                        _bgObj.SetActive(false);
                     }
                     break;
                 case "goin2":
@@ -530,13 +529,13 @@ namespace DemoProject
 
         /// <summary>
         /// timeScale 1 plays the intro forward and -1 plays it backwards. Reactivating a hidden
-        /// border also resets _isBackwards.
+        /// intro also resets _isBackwards.
         /// </summary>
         public void PlayBgAnimation(int timeScale)
         {
-            if (!_borderObj.activeSelf)
+            if (!_bgObj.activeSelf)
             {
-                _borderObj.SetActive(true);
+                _bgObj.SetActive(true);
                 _isBackwards = false;
             }
             _borderState = _border.animation.Play("goin", 1);
