@@ -191,7 +191,7 @@ namespace Program.Tests
             using (var game = InRoom())
             {
                 Save(game, new PlayerData { isCatFortune = true });
-                string output = game.Play(Game.Start + "wait 2\nlook GameManager/UnitManager/Decorate\ntap CatFortune(Clone)\nwait 4\nlook FixedForm(Clone)\n", "--seed 1", 100000);
+                string output = game.Play(Game.Start + "wait 120\nlook GameManager/UnitManager/Decorate\ntap CatFortune(Clone)\nwait 4\nlook FixedForm(Clone)\n", "--seed 1", 100000);
                 Assert.Contains("CatFortune(Clone) animation=skrrr(playing)", output);
                 Assert.Matches("MonyText text=\"5[1-5]\"", output);
             }
